@@ -82,7 +82,7 @@ namespace LevelPipelineContent
             if (IsSelected)
             {
                 // The highlight is always 100 x 100 at the entry's position, at alpha 140.
-                spriteBatch.Draw(texture, new Rectangle((int)position.X, (int)position.Y, 100, 100), null, new Color(255, 255, 255, 140), 0, Vector2.Zero, SpriteEffects.None, 0);
+                spriteBatch.Draw(texture, new Rectangle((int)position.X, (int)position.Y, 100, 100), null, Color.White * (140 / 255f), 0, Vector2.Zero, SpriteEffects.None, 0);
                 // Name and description go to fixed screen spots shared by every entry, each with a
                 // 1-pixel black shadow drawn first. Only selected entries draw text.
                 spriteBatch.DrawString(font, this.name, new Vector2(501, 561), Color.Black);

@@ -67,7 +67,7 @@ namespace LevelPipelineContent
             byte fade = TransitionAlpha;
 
             // Using spritebatch to draw picures.
-            spriteBatch.Begin(SpriteBlendMode.None);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Opaque);
             spriteBatch.Draw(backgroundTexture, screen, new Color(fade, fade, fade));
             spriteBatch.End();
 

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using KaleidoscopeShared;
-using KaleidoscopeShared.Particles;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -274,7 +273,7 @@ namespace LevelPipelineContent
                     {
                         // The player is knocked away in the direction opposite to where they face,
                         // and dies either way.
-                        if (player.PlayerVision == Vision.LookingLeft)
+                        if (player.PlayerVision == PlayerVision.LookingLeft)
                         {
                             player.Alive = false;
                             player.PlayerBody.ApplyImpulse(new Vector2(200, -100));

@@ -177,7 +177,7 @@ namespace LevelPipelineContent
             // Renderer
             renderer = new PointSpriteRenderer();
             renderer.GraphicsDeviceService = ScreenManager.GraphicsDeviceManager;
-            renderer.BlendMode = SpriteBlendMode.AlphaBlend;
+            renderer.BlendMode = BlendState.AlphaBlend;
             renderer.LoadContent(content);
 
             // audio

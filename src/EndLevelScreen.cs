@@ -130,8 +130,8 @@ namespace LevelPipelineContent
             rotation += 0.01f;
 
 
-            Color color = new Color(255, 255, 255, TransitionAlpha);
-            Color backgroundcolor = new Color(0, 0, 0, TransitionAlpha);
+            Color color = Color.White * (TransitionAlpha / 255f);
+            Color backgroundcolor = Color.Black * (TransitionAlpha / 255f);
             
             //Draw the background
             spriteBatch.Begin();
@@ -167,9 +167,7 @@ namespace LevelPipelineContent
                 // draws it spinning and pulsing at full transition alpha.
                 if (!purple)
                 {
-                    // The colour is built as R, B, G, but since the base colour is white, swapping
-                    // channels has no visible effect.
-                    spriteBatch.Draw(magentaLostColor, new Rectangle(viewport.Width / 2 - 260, (int)textPosition.Y + 100, 40, 40), null, new Color(color.R, color.B, color.G, Math.Min((byte)128, TransitionAlpha)),0,new Vector2(32, 32),SpriteEffects.None,0); 
+                    spriteBatch.Draw(magentaLostColor, new Rectangle(viewport.Width / 2 - 260, (int)textPosition.Y + 100, 40, 40), null, Color.White * (Math.Min((byte)128, TransitionAlpha) / 255f),0,new Vector2(32, 32),SpriteEffects.None,0); 
                 }
                 else
 
@@ -179,7 +177,7 @@ namespace LevelPipelineContent
                #region Green
                 if (!green)
                 {
-                    spriteBatch.Draw(aquaLostColor, new Rectangle(viewport.Width / 2 - 200, (int)textPosition.Y + 100, 40, 40), null, new Color(color.R, color.B, color.G, Math.Min((byte)128, TransitionAlpha)), 0, new Vector2(32, 32), SpriteEffects.None, 0); 
+                    spriteBatch.Draw(aquaLostColor, new Rectangle(viewport.Width / 2 - 200, (int)textPosition.Y + 100, 40, 40), null, Color.White * (Math.Min((byte)128, TransitionAlpha) / 255f), 0, new Vector2(32, 32), SpriteEffects.None, 0); 
                 }
                 else
 
@@ -189,7 +187,7 @@ namespace LevelPipelineContent
                #region Orange
                 if (!orange)
                 {
-                    spriteBatch.Draw(orangeLostColor, new Rectangle(viewport.Width / 2 - 140, (int)textPosition.Y + 100, 40, 40), null, new Color(color.R, color.B, color.G, Math.Min((byte)128, TransitionAlpha)), 0, new Vector2(32, 32), SpriteEffects.None, 0); 
+                    spriteBatch.Draw(orangeLostColor, new Rectangle(viewport.Width / 2 - 140, (int)textPosition.Y + 100, 40, 40), null, Color.White * (Math.Min((byte)128, TransitionAlpha) / 255f), 0, new Vector2(32, 32), SpriteEffects.None, 0); 
                 }
                 else
 

@@ -155,9 +155,9 @@ namespace LevelPipelineContent
 
             Vector2 viewportSize = new Vector2(viewport.Width, viewport.Height);
             Vector2 buttonPosition = new Vector2(100, 550);
-            Color backgroundColor = new Color(255, 255, 255, TransitionAlpha);
-            Color shadowColor = new Color(75, 62, 46, TransitionAlpha);
-            Color greenColor = new Color(77, 193, 99, TransitionAlpha);
+            Color backgroundColor = Color.White * (TransitionAlpha / 255f);
+            Color shadowColor = new Color(75, 62, 46) * (TransitionAlpha / 255f);
+            Color greenColor = new Color(77, 193, 99) * (TransitionAlpha / 255f);
 
             spriteBatch.Begin();
 

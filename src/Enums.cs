@@ -8,12 +8,6 @@ namespace LevelPipelineContent
         LookingLeft,
         LookingRight
     }
-    public enum PigmentColor
-    {
-        Red,
-        Yellow,
-        Blue
-    }
     public enum PlayerState
     {
         OnGround,
@@ -64,19 +58,13 @@ namespace LevelPipelineContent
         World4
     }
     /// <summary>
-    /// The member order differs between ColorOrbType, ColorDoorType, ColorType and LanternType, so
+    /// The member order differs between ColorOrbType, ColorType and LanternType, so
     /// their numeric values do not match across these enums.
     /// </summary>
     public enum ColorOrbType
     {
         Purple,
         Orange,
-        Green
-    }
-    public enum ColorDoorType
-    {
-        Orange,
-        Purple,
         Green
     }
     public enum ColorType
@@ -90,10 +78,5 @@ namespace LevelPipelineContent
         Green,
         Purple,
         Orange
-    }
-    public enum DoorState
-    {
-        Up,
-        Down
     }
 }

@@ -240,7 +240,7 @@ namespace LevelPipelineContent
                     {
                         // Knocks the player away from the side they face and turns the hopper back
                         // toward them.
-                        if (player.PlayerVision == Vision.LookingLeft)
+                        if (player.PlayerVision == PlayerVision.LookingLeft)
                         {
                             player.PlayerBody.ApplyImpulse(new Vector2(200, -100));
                             player.Alive = false;

@@ -716,15 +716,15 @@ namespace LevelPipelineContent
             blur = content.Load<Effect>("Effects/Blur");
 
             bloomTarget = new RenderTarget2D[2];
-            bloomTarget[0] = new RenderTarget2D(this.ScreenManager.GraphicsDevice, 128, 128, 1, SurfaceFormat.Color);
-            bloomTarget[1] = new RenderTarget2D(this.ScreenManager.GraphicsDevice, 256, 256, 1, SurfaceFormat.Color);
+            bloomTarget[0] = new RenderTarget2D(this.ScreenManager.GraphicsDevice, 128, 128, false, SurfaceFormat.Color, DepthFormat.None);
+            bloomTarget[1] = new RenderTarget2D(this.ScreenManager.GraphicsDevice, 256, 256, false, SurfaceFormat.Color, DepthFormat.None);
 
             mainTarget = new RenderTarget2D(this.ScreenManager.GraphicsDevice, 
                 this.ScreenManager.GraphicsDevice.PresentationParameters.BackBufferWidth, 
-                this.ScreenManager.GraphicsDevice.PresentationParameters.BackBufferHeight, 1, SurfaceFormat.Color);
+                this.ScreenManager.GraphicsDevice.PresentationParameters.BackBufferHeight, false, SurfaceFormat.Color, DepthFormat.None);
             gameTarget = new RenderTarget2D(this.ScreenManager.GraphicsDevice,
                 this.ScreenManager.GraphicsDevice.PresentationParameters.BackBufferWidth,
-                this.ScreenManager.GraphicsDevice.PresentationParameters.BackBufferHeight, 1, SurfaceFormat.Color);
+                this.ScreenManager.GraphicsDevice.PresentationParameters.BackBufferHeight, false, SurfaceFormat.Color, DepthFormat.None);
 
             sfxColorIn = content.Load<SoundEffect>("Audio/sfxColorIn");
             sfxDie = content.Load<SoundEffect>("Audio/sfxTintDie");
@@ -871,12 +871,12 @@ namespace LevelPipelineContent
 
             renderer = new PointSpriteRenderer();
             renderer.GraphicsDeviceService = this.ScreenManager.GraphicsDeviceManager;
-            renderer.BlendMode = SpriteBlendMode.AlphaBlend;
+            renderer.BlendMode = BlendState.AlphaBlend;
             renderer.LoadContent(content);
             
             renderer2 = new PointSpriteRenderer();
             renderer2.GraphicsDeviceService = this.ScreenManager.GraphicsDeviceManager;
-            renderer2.BlendMode = SpriteBlendMode.Additive;
+            renderer2.BlendMode = BlendState.Additive;
             renderer2.LoadContent(content);
             #endregion
 
@@ -1959,18 +1959,16 @@ namespace LevelPipelineContent
             // Otherwise it goes straight to the back buffer.
             if (ShadeInActive || ShadeOutActive)
             {
-                ScreenManager.GraphicsDevice.SetRenderTarget(0, this.mainTarget);
+                ScreenManager.GraphicsDevice.SetRenderTarget(this.mainTarget);
             }
             else
             {
-                ScreenManager.GraphicsDevice.SetRenderTarget(0, null);
+                ScreenManager.GraphicsDevice.SetRenderTarget(null);
             }
             ScreenManager.GraphicsDevice.Clear(Color.SkyBlue);
-            // Point filtering on magnification.
-            ScreenManager.GraphicsDevice.SamplerStates[0].MagFilter = TextureFilter.Point;
 
             // Layers draw back to front, each with its own parallax matrix. Layer 0 is not culled.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None, camera.Layer0Matrix);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, null, null, null, null, camera.Layer0Matrix);
             for (int i = 0; i < layer0Sprites.Count; i++)
             {
                 Sprite sp = layer0Sprites[i];
@@ -1978,7 +1976,7 @@ namespace LevelPipelineContent
             }
             spriteBatch.End();
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None, camera.Layer1Matrix);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, null, null, null, null, camera.Layer1Matrix);
             for (int i = 0; i < layer1Sprites.Count; i++)
             {
                 Sprite sp = layer1Sprites[i];
@@ -1989,7 +1987,7 @@ namespace LevelPipelineContent
             }
             spriteBatch.End();
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None, camera.Layer2Matrix);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, null, null, null, null, camera.Layer2Matrix);
             for (int i = 0; i < layer2Sprites.Count; i++)
             {
                 Sprite sp = layer2Sprites[i];
@@ -2000,7 +1998,7 @@ namespace LevelPipelineContent
             }
             spriteBatch.End();
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None, camera.Layer3Matrix);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, null, null, null, null, camera.Layer3Matrix);
             for (int i = 0; i < layer3Sprites.Count; i++)
             {
                 Sprite sp = layer3Sprites[i];
@@ -2011,7 +2009,7 @@ namespace LevelPipelineContent
             }
             spriteBatch.End();
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None, camera.Layer4Matrix);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, null, null, null, null, camera.Layer4Matrix);
             for (int i = 0; i < layer4Sprites.Count; i++)
             {
                 Sprite sp = layer4Sprites[i];
@@ -2029,43 +2027,38 @@ namespace LevelPipelineContent
                 // and 0.019 for the second.
                 for (int i = 0; i < 2; i++)
                 {
-                    ScreenManager.GraphicsDevice.SetRenderTarget(0, this.bloomTarget[i]);
+                    ScreenManager.GraphicsDevice.SetRenderTarget(this.bloomTarget[i]);
                     bloom.Parameters["a"].SetValue(aValue);
                     bloom.Parameters["v"].SetValue((i + 1) * .01f * ((float)Math.Cos(vValue) * .25f + .7f));
-                    bloom.Begin();
-                    spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.SaveState);
-                    EffectPass pass = bloom.CurrentTechnique.Passes[0];
-                    pass.Begin();
-                    spriteBatch.Draw(mainTarget.GetTexture(),
+                    spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Opaque, null, null, null, bloom);
+                    spriteBatch.Draw(mainTarget,
                                         new Rectangle(0, 0, 128 * (i + 1), 128 * (i + 1)),
                                         Color.White);
-                    pass.End();
                     spriteBatch.End();
-                    bloom.End();
                 }
                 
                 // The scene is copied into gameTarget and both bloom images are added over it at
                 // full screen size. The result is then copied to the back buffer.
-                ScreenManager.GraphicsDevice.SetRenderTarget(0, this.gameTarget);
-                spriteBatch.Begin(SpriteBlendMode.None);
+                ScreenManager.GraphicsDevice.SetRenderTarget(this.gameTarget);
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Opaque);
 
-                spriteBatch.Draw(mainTarget.GetTexture(), Vector2.Zero, Color.White);
+                spriteBatch.Draw(mainTarget, Vector2.Zero, Color.White);
 
                 spriteBatch.End();
 
-                spriteBatch.Begin(SpriteBlendMode.Additive);
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Additive);
 
                 for (int i = 0; i < 2; i++)
                 {
-                    spriteBatch.Draw(bloomTarget[i].GetTexture(),
+                    spriteBatch.Draw(bloomTarget[i],
                                         new Rectangle(0, 0, ScreenManager.GraphicsDevice.Viewport.Width, ScreenManager.GraphicsDevice.Viewport.Height),
                                         Color.White);
                 }
                 spriteBatch.End();
                 
-                ScreenManager.GraphicsDevice.SetRenderTarget(0, null);
-                spriteBatch.Begin(SpriteBlendMode.None);
-                spriteBatch.Draw(gameTarget.GetTexture(), Vector2.Zero, Color.White);
+                ScreenManager.GraphicsDevice.SetRenderTarget(null);
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Opaque);
+                spriteBatch.Draw(gameTarget, Vector2.Zero, Color.White);
                 spriteBatch.End();
                 
             }
@@ -2081,7 +2074,7 @@ namespace LevelPipelineContent
 
             // The main gameplay pass uses the unscaled camera matrix. Draw order inside it decides
             // overlap: objects, dirt, items, characters, the player, then lights on top.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None, camera.CameraMatrix);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, null, null, null, null, camera.CameraMatrix);
             for (int i = 0; i < worldObjects.Count; i++)
             {
                 IWorldObject worldObject = worldObjects[i];
@@ -2139,7 +2132,7 @@ namespace LevelPipelineContent
             // Ambient particles are additive and drawn over the gameplay layer.
             renderer2.RenderEmitter(levelEmitter, ref cameraMatrix);
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
 
             //Meter Draw Calls
             desiredRedHeight = redRatio * normalHeight;
@@ -2260,7 +2253,7 @@ namespace LevelPipelineContent
             // The black overlay fades in with endingScreenAlpha while the level is complete.
             if (levelComplete)
             {
-                spriteBatch.Draw(blackScreenTex, Vector2.Zero, new Color(1f, 1f, 1f, endingScreenAlpha));
+                spriteBatch.Draw(blackScreenTex, Vector2.Zero, Color.White * endingScreenAlpha);
             }
 
             spriteBatch.End();

@@ -128,8 +128,8 @@ namespace LevelPipelineContent
                 (int)(destinationRect.Y + (height / 2)),
                 width, height);
 
-            // Color's float constructor clamps alpha to 0..1.
-            spriteBatch.Draw(Texture, sourceRectangle, null, new Color(1f, 1f, 1f, (float)alpha), (float)rotation, origin, spriteEffects, 1);
+            // Multiplying by alpha clamps it to 0..1.
+            spriteBatch.Draw(Texture, sourceRectangle, null, Color.White * (float)alpha, (float)rotation, origin, spriteEffects, 1);
         }
     }
 }

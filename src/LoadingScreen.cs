@@ -4,9 +4,6 @@ using System.Text;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
-using KaleidoscopeShared.Helpers;
-using LevelPipelineContent.Content.Screens.Level;
-using Kaleidoscope.Simulation;
 using KaleidoscopeShared;
 using FarseerGames.FarseerPhysics;
 
@@ -198,8 +195,8 @@ namespace LevelPipelineContent
                 Vector2 textPosition = new Vector2(100, 350);
                 // Both colours use the same alpha, so the 1-px black shadow fades in with the
                 // white text.
-                Color color = new Color(255, 255, 255, TransitionAlpha);
-                Color backgroundColor = new Color(0, 0, 0, TransitionAlpha);
+                Color color = Color.White * (TransitionAlpha / 255f);
+                Color backgroundColor = Color.Black * (TransitionAlpha / 255f);
 
                 spriteBatch.Begin();
 

@@ -5,7 +5,6 @@ namespace LevelPipelineContent
     using Microsoft.Xna.Framework.Audio;
     using Microsoft.Xna.Framework.Content;
     using Microsoft.Xna.Framework.Graphics;
-    using PhysicsObject;
 
     /// <summary>
     /// Collectible item that restores a lost color

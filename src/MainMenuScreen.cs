@@ -1,9 +1,4 @@
 using System;
-using FarseerPhysics.Dynamics;
-using FarseerPhysics.Factories;
-using FarseerPhysics.Collision.Shapes;
-using FarseerPhysics.Collision;
-using FarseerPhysics.TestBed;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
@@ -32,7 +27,7 @@ namespace LevelPipelineContent
 
         // initializing saving and loading variables
         SaveGame sg = new SaveGame();
-        SaveAwards sa = null;
+        SaveAwards sa = new SaveAwards();
 
         #region Initialization
 

@@ -30,7 +30,7 @@ namespace LevelPipelineContent
         /// This always starts true, so an entry that is selected when first shown doesn't click.
         /// </summary>
         bool wasSelected = false || true;
-        Microsoft.Xna.Framework.Graphics.Color selectedColor = Microsoft.Xna.Framework.Graphics.Color.PaleVioletRed;
+        Microsoft.Xna.Framework.Color selectedColor = Microsoft.Xna.Framework.Color.PaleVioletRed;
 
         public MenuEntry(string text, SoundEffect sfx)
         {
@@ -70,16 +70,16 @@ namespace LevelPipelineContent
                 switch (number.Next(1, 5))
                 {
                     case 1:
-                        selectedColor = Microsoft.Xna.Framework.Graphics.Color.Violet;
+                        selectedColor = Microsoft.Xna.Framework.Color.Violet;
                         break;
                     case 2:
-                        selectedColor = Microsoft.Xna.Framework.Graphics.Color.PaleVioletRed;
+                        selectedColor = Microsoft.Xna.Framework.Color.PaleVioletRed;
                         break;
                     case 3:
-                        selectedColor = Microsoft.Xna.Framework.Graphics.Color.LightCoral;
+                        selectedColor = Microsoft.Xna.Framework.Color.LightCoral;
                         break;
                     case 4:
-                        selectedColor = Microsoft.Xna.Framework.Graphics.Color.PaleGoldenrod;
+                        selectedColor = Microsoft.Xna.Framework.Color.PaleGoldenrod;
                         break;
                 }
             }
@@ -89,7 +89,7 @@ namespace LevelPipelineContent
         public virtual void Draw(MenuScreen screen, Vector2 position,
                                  bool isSelected, GameTime gameTime)
         {
-            Microsoft.Xna.Framework.Graphics.Color color = isSelected ? selectedColor : Microsoft.Xna.Framework.Graphics.Color.Black;
+            Microsoft.Xna.Framework.Color color = isSelected ? selectedColor : Microsoft.Xna.Framework.Color.Black;
 
              //Pulsate the size of the selected menu entry.
             double time = gameTime.TotalGameTime.TotalSeconds;
@@ -101,7 +101,7 @@ namespace LevelPipelineContent
             float scale = 1 + pulsate * 0.05f * selectionFade;
 
             // Modify the alpha to fade text out during transitions.
-            color = new Microsoft.Xna.Framework.Graphics.Color(color.R, color.G, color.B, screen.TransitionAlpha);
+            color = color * (screen.TransitionAlpha / 255f);
 
             // Draw text, centered on the middle of each line.
             ScreenManager screenManager = screen.ScreenManager;

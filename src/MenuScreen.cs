@@ -180,7 +180,7 @@ namespace LevelPipelineContent
             // evenly around (620, 80).
             Vector2 titleOrigin = font.MeasureString(menuTitle) / 2;
 
-            Color titleColor = new Color(255, 255, 255, TransitionAlpha);
+            Color titleColor = Color.White * (TransitionAlpha / 255f);
             const float titleScale = 1.25f;
 
             // The title rises up to 100 units as the screen transitions.

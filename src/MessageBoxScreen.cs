@@ -85,7 +85,7 @@ namespace LevelPipelineContent
             // does not follow the text.
             Vector2 textPosition = (viewportSize - textSize) / 2;
 
-            Color color = new Color(255, 255, 255, TransitionAlpha);
+            Color color = Color.White * (TransitionAlpha / 255f);
 
             spriteBatch.Begin();
             spriteBatch.Draw(pauseTexture, new Vector2(200, 40), color);

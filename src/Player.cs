@@ -305,7 +305,7 @@ namespace LevelPipelineContent
             poofSprite = new AnimatedSprite(content.Load<Texture2D>("Textures/anim_poof"));
             poofSprite.Position = playerBody.Position;
             poofSprite.Origin = new Vector2(64f, 64f);
-            sprite.Scale = 0.75f;
+            poofSprite.Scale = 0.75f;
             poofSprite.Enemy = true;
 
             LoadAnimations();

@@ -138,10 +138,10 @@ namespace LevelPipelineContent
             // Fixed position sized for the full screen layout, not derived from the viewport.
             Vector2 textPosition = new Vector2(80, 650);
 
-            Color textColor = new Color(255, 255, 255, TransitionAlpha);
-            Color shadowColor = new Color(75, 62, 46, TransitionAlpha);
-            Color activeColor = new Color(77, 193, 99, TransitionAlpha);
-            Color inactiveColor = new Color(193, 77, 77, TransitionAlpha);
+            Color textColor = Color.White * (TransitionAlpha / 255f);
+            Color shadowColor = new Color(75, 62, 46) * (TransitionAlpha / 255f);
+            Color activeColor = new Color(77, 193, 99) * (TransitionAlpha / 255f);
+            Color inactiveColor = new Color(193, 77, 77) * (TransitionAlpha / 255f);
 
             // Draw the message box text.
             spriteBatch.Begin();

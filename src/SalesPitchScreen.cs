@@ -111,10 +111,10 @@ namespace LevelPipelineContent
             Vector2 viewportSize = new Vector2(viewport.Width, viewport.Height);
 
             Vector2 position = new Vector2(80, 650);
-            Color color = new Color(255, 255, 255, TransitionAlpha);
-            Color colorDrop = new Color(75, 62, 46, TransitionAlpha);
-            Color okColor = new Color(77, 193, 99, TransitionAlpha);
-            Color cancelColor = new Color(193, 77, 77, TransitionAlpha);
+            Color color = Color.White * (TransitionAlpha / 255f);
+            Color colorDrop = new Color(75, 62, 46) * (TransitionAlpha / 255f);
+            Color okColor = new Color(77, 193, 99) * (TransitionAlpha / 255f);
+            Color cancelColor = new Color(193, 77, 77) * (TransitionAlpha / 255f);
 
             spriteBatch.Begin();
             spriteBatch.Draw(backgroundTexture, new Rectangle(0, 0, viewport.Width, viewport.Height), color);

@@ -707,7 +707,7 @@ namespace LevelPipelineContent
 
             spriteBatch.Draw(blankTexture,
                 new Rectangle(0, 0, viewport.Width, viewport.Height),
-                new Color(0, 0, 0, (byte)alpha));
+                Color.Black * ((byte)alpha / 255f));
 
             spriteBatch.End();
         }

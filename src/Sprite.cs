@@ -250,8 +250,8 @@ namespace LevelPipelineContent
 			{
 				// This is a crossfade: the black-and-white copy's alpha is 255 minus the colored
 				// copy's. Both are clamped to 0..255, because alphaValue can pass 255.
-				spriteBatch.Draw(Texture, new Rectangle(destinationRect.X + (dRectWidth / 2), destinationRect.Y + (dRectHeight / 2), dRectWidth, dRectHeight), bwRect, new Color(255, 255, 255, 255 - ((byte)MathHelper.Clamp(alphaValue, 0, 255))), (float)rotation, bwOrigin, spriteEffects, 0f);
-				spriteBatch.Draw(Texture, new Rectangle(destinationRect.X + (dRectWidth / 2), destinationRect.Y + (dRectHeight / 2), dRectWidth, dRectHeight), coloredRect, new Color((byte)255, (byte)255, (byte)255, (byte)MathHelper.Clamp(alphaValue, 0, 255)), (float)rotation, colorOrigin, spriteEffects, 1f);
+				spriteBatch.Draw(Texture, new Rectangle(destinationRect.X + (dRectWidth / 2), destinationRect.Y + (dRectHeight / 2), dRectWidth, dRectHeight), bwRect, Color.White * ((255 - MathHelper.Clamp(alphaValue, 0, 255)) / 255f), (float)rotation, bwOrigin, spriteEffects, 0f);
+				spriteBatch.Draw(Texture, new Rectangle(destinationRect.X + (dRectWidth / 2), destinationRect.Y + (dRectHeight / 2), dRectWidth, dRectHeight), coloredRect, Color.White * (MathHelper.Clamp(alphaValue, 0, 255) / 255f), (float)rotation, colorOrigin, spriteEffects, 1f);
 			}
 		}
 

@@ -124,7 +124,7 @@ namespace LevelPipelineContent
                 if (player.Feet < Body.Position.Y)
                 {
                     Geom.CollisionResponseEnabled = true;
-                    if (PlayerColliding == true && player.PlayerAction == Player.Actions.StandMiddle && waiting == false)
+                    if (PlayerColliding == true && player.PlayerAction == PlayerAction.Idle && waiting == false)
                     {
                         // Moves the standing player by the same step as the platform so they ride
                         // along instead of sliding.

@@ -372,7 +372,7 @@ namespace LevelPipelineContent
                     {
                         // The player is knocked away from the direction they face, and the walker
                         // turns to face the same way.
-                        if (player.PlayerVision == Vision.LookingLeft)
+                        if (player.PlayerVision == PlayerVision.LookingLeft)
                         {
                             player.PlayerBody.ApplyImpulse(new Vector2(200, -100));
                             player.Alive = false;

@@ -839,7 +839,7 @@ namespace LevelPipelineContent
                 if (savedGames[selectedEntry].LostColor1)
                 {
                     spriteBatch.Draw(magentaLostColor, new Rectangle((int)centerPosition.X - 120,
-                    (int)centerPosition.Y + 100, 40, 40), null, new Color(1f, 1f, 1f, .5f), 0, 
+                    (int)centerPosition.Y + 100, 40, 40), null, Color.White * 0.5f, 0, 
                     new Vector2(32f, 32f), SpriteEffects.None, 0); 
                 }
                 else
@@ -851,7 +851,7 @@ namespace LevelPipelineContent
                 if (savedGames[selectedEntry].LostColor2)
                 {
                     spriteBatch.Draw(aquaLostColor, new Rectangle((int)centerPosition.X - 60, 
-                    (int)centerPosition.Y + 100, 40, 40), null, new Color(1f, 1f, 1f, .5f), 0, 
+                    (int)centerPosition.Y + 100, 40, 40), null, Color.White * 0.5f, 0, 
                     new Vector2(32f, 32f), SpriteEffects.None, 0); 
                 }
                 else
@@ -863,7 +863,7 @@ namespace LevelPipelineContent
                 if (savedGames[selectedEntry].LostColor3)
                 {
                     spriteBatch.Draw(orangeLostColor, new Rectangle((int)centerPosition.X, 
-                    (int)centerPosition.Y + 100, 40, 40), null, new Color(1f, 1f, 1f, .5f), 0, 
+                    (int)centerPosition.Y + 100, 40, 40), null, Color.White * 0.5f, 0, 
                     new Vector2(32f, 32f), SpriteEffects.None, 0); 
                 }
                 else
@@ -895,17 +895,17 @@ namespace LevelPipelineContent
             else
             {
                 spriteBatch.Draw(blackHoleIcon, new Rectangle((int)centerPosition.X - 160, 
-                (int)centerPosition.Y + 100, 40, 40), null, new Color(1f, 1f, 1f, .5f), 0,
+                (int)centerPosition.Y + 100, 40, 40), null, Color.White * 0.5f, 0,
                 new Vector2(blackHoleIcon.Width / 2, blackHoleIcon.Height / 2), SpriteEffects.None, 0);
                 spriteBatch.Draw(blackHoleIcon, new Rectangle((int)centerPosition.X - 100,
-                (int)centerPosition.Y + 100, 40, 40), null, new Color(1f, 1f, 1f, .5f), 0,
+                (int)centerPosition.Y + 100, 40, 40), null, Color.White * 0.5f, 0,
                 new Vector2(blackHoleIcon.Width / 2, blackHoleIcon.Height / 2), SpriteEffects.None, 0);
                 spriteBatch.Draw(blackHoleIcon, new Rectangle((int)centerPosition.X - 40, 
-                (int)centerPosition.Y + 100, 40, 40), null, new Color(1f, 1f, 1f, .5f), 0,
+                (int)centerPosition.Y + 100, 40, 40), null, Color.White * 0.5f, 0,
                 new Vector2(blackHoleIcon.Width / 2, blackHoleIcon.Height / 2), SpriteEffects.None, 0);
 
                 spriteBatch.Draw(blackHoleIcon, new Rectangle((int)centerPosition.X + 20, 
-                (int)centerPosition.Y + 100, 40, 40), null, new Color(1f, 1f, 1f, .5f), 0,
+                (int)centerPosition.Y + 100, 40, 40), null, Color.White * 0.5f, 0,
                 new Vector2(blackHoleIcon.Width / 2, blackHoleIcon.Height / 2), SpriteEffects.None, 0);
             }
 

@@ -1,0 +1,177 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using LevelPipelineContent.Stubs;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace LevelPipelineContent.Tests
+{
+    /// <summary>
+    /// Runs the real game (under Xvfb, with OpenAL's null output) and drives it frame by frame
+    /// from scripts: each number a script yields is a count of frames to wait. MonoGame cannot
+    /// open a second game in one process, so one game runs on a thread of its own for all the
+    /// tests, and each script after the first starts from a fresh start of the game's screens.
+    /// </summary>
+    public static class GameHarness
+    {
+        static readonly object gate = new object();
+        static PlatformerGame game;
+        static Func<PlatformerGame, IEnumerable<int>> pending;
+        static Exception failure, crash;
+        static readonly AutoResetEvent ready = new AutoResetEvent(false);
+        static readonly AutoResetEvent done = new AutoResetEvent(false);
+
+        /// <summary>
+        /// Plays the script over the given save folder (a new empty one if null), in the full
+        /// version when asked (tests alone may set it), and rethrows its failure.
+        /// </summary>
+        public static void Play(Func<PlatformerGame, IEnumerable<int>> script,
+            string saveFolder = null, bool fullVersion = false)
+        {
+            lock (gate)
+            {
+                Environment.SetEnvironmentVariable("ALSOFT_DRIVERS", "null");
+                Environment.SetEnvironmentVariable(PlatformerGame.SaveFolderVariable,
+                    saveFolder ?? NewFolder());
+                Guide.IsTrialMode = !fullVersion;
+                Assert.Null(crash);
+                failure = null;
+                pending = script;
+
+                if (game == null)
+                {
+                    Thread thread = new Thread(Run);
+                    thread.IsBackground = true;
+                    thread.Start();
+                }
+                else
+                {
+                    ready.Set();
+                }
+
+                Assert.True(done.WaitOne(TimeSpan.FromMinutes(5)), "the game did not finish the script");
+                if (failure != null)
+                    ExceptionDispatchInfo.Capture(failure).Throw();
+            }
+        }
+
+        /// <summary>
+        /// Runs the game; between scripts it waits for the next one and starts the game's
+        /// screens afresh.
+        /// </summary>
+        static void Run()
+        {
+            game = new PlatformerGame();
+            IEnumerator<int> steps = null;
+            int wait = 0;
+            game.Components.Add(new Step(game, () =>
+            {
+                try
+                {
+                    if (wait-- > 0)
+                        return;
+                    if (steps == null)
+                        steps = pending(game).GetEnumerator();
+                    if (steps.MoveNext())
+                    {
+                        wait = steps.Current - 1;
+                        return;
+                    }
+                }
+                catch (Exception e)
+                {
+                    failure = e;
+                }
+
+                steps = null;
+                done.Set();
+                ready.WaitOne();
+                ScreenManager screens = Screens(game);
+                foreach (GameScreen screen in screens.GetScreens())
+                    screens.RemoveScreen(screen);
+                game.Start();
+            }));
+            try
+            {
+                game.Run();
+            }
+            catch (Exception e)
+            {
+                crash = failure = e;
+                done.Set();
+            }
+        }
+
+        /// <summary>
+        /// A new empty folder for saves.
+        /// </summary>
+        public static string NewFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "platformer-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        /// <summary>
+        /// The game's screen manager.
+        /// </summary>
+        public static ScreenManager Screens(Game game)
+        {
+            return game.Components.OfType<ScreenManager>().Single();
+        }
+
+        /// <summary>
+        /// The screen on top of the stack.
+        /// </summary>
+        public static GameScreen Top(Game game)
+        {
+            return Screens(game).GetScreens().Last();
+        }
+
+        /// <summary>
+        /// The gamepad stand-in the game added.
+        /// </summary>
+        public static VirtualGamePad Pad(Game game)
+        {
+            return game.Components.OfType<VirtualGamePad>().Single();
+        }
+
+        /// <summary>
+        /// The text of a menu's entries.
+        /// </summary>
+        public static string[] Entries(MenuScreen menu)
+        {
+            PropertyInfo entries = typeof(MenuScreen).GetProperty("MenuEntries",
+                BindingFlags.Instance | BindingFlags.NonPublic);
+            return ((IList<MenuEntry>)entries.GetValue(menu)).Select(e => e.Text).ToArray();
+        }
+
+        /// <summary>
+        /// Calls back on every game update, after the game's own components.
+        /// </summary>
+        class Step : GameComponent
+        {
+            readonly Action action;
+
+            public Step(Game game, Action action)
+                : base(game)
+            {
+                this.action = action;
+                UpdateOrder = int.MaxValue;
+            }
+
+            public override void Update(GameTime gameTime)
+            {
+                action();
+            }
+        }
+    }
+}
