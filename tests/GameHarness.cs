@@ -7,6 +7,7 @@ using System.Runtime.ExceptionServices;
 using System.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
 using LevelPipelineContent.Stubs;
 using Xunit;
 
@@ -20,7 +21,7 @@ namespace LevelPipelineContent.Tests
     /// open a second game in one process, so one game runs on a thread of its own for all the
     /// tests, and each script after the first starts from a fresh start of the game's screens.
     /// </summary>
-    public static class GameHarness
+    internal static class GameHarness
     {
         static readonly object gate = new object();
         static PlatformerGame game;
@@ -142,6 +143,22 @@ namespace LevelPipelineContent.Tests
         public static VirtualGamePad Pad(Game game)
         {
             return game.Components.OfType<VirtualGamePad>().Single();
+        }
+
+        /// <summary>
+        /// Presses a button of the gamepad stand-in until the game sees it down, then lets it go
+        /// until the game sees it up (SDL passes the change on at its next event pump, which may
+        /// come several updates later).
+        /// </summary>
+        public static IEnumerable<int> Tap(Game game, Buttons button)
+        {
+            foreach (bool down in new[] { true, false })
+            {
+                Pad(game).Press(button, down);
+                for (int i = 0; i < 120 && GamePad.GetState(PlayerIndex.One).IsButtonDown(button) != down; i++)
+                    yield return 1;
+                yield return 1;
+            }
         }
 
         /// <summary>
