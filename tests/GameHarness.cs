@@ -172,6 +172,21 @@ namespace LevelPipelineContent.Tests
         }
 
         /// <summary>
+        /// A field of an object, private ones included (the screens keep their state private).
+        /// </summary>
+        public static T Field<T>(object target, string name)
+        {
+            for (Type type = target.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public |
+                    BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (field != null)
+                    return (T)field.GetValue(target);
+            }
+            throw new MissingFieldException(target.GetType().Name, name);
+        }
+
+        /// <summary>
         /// Calls back on every game update, after the game's own components.
         /// </summary>
         class Step : GameComponent
