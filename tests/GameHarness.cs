@@ -98,6 +98,7 @@ namespace LevelPipelineContent.Tests
                 ScreenManager screens = Screens(game);
                 foreach (GameScreen screen in screens.GetScreens())
                     screens.RemoveScreen(screen);
+                screens.CurrentEntry = 0;
                 game.Start();
             }));
             try
