@@ -107,22 +107,23 @@ namespace FarseerGames.FarseerPhysics
         #region Private Methods
 
         /// <summary>
-        /// Creates a pair record for each geom of a moving body whose box overlaps another geom
-        /// that passes the filter. Each pair gets one record, keyed by the two geom ids.
+        /// Creates a pair record for each enabled geom of a moving body whose box overlaps another
+        /// enabled geom that passes the filter. Each pair gets one record, keyed by the two geom
+        /// ids.
         /// </summary>
         void FindPairs()
         {
             for (int i = 0; i < Geoms.Count; i++)
             {
                 Geom a = Geoms[i];
-                if (!a.Body.Moves)
+                if (!a.Body.Moves || !a.CollisionEnabled)
                 {
                     continue;
                 }
                 for (int j = 0; j < Geoms.Count; j++)
                 {
                     Geom b = Geoms[j];
-                    if (j == i || (j < i && b.Body.Moves) || !a.Overlaps(b) || !a.CanCollideWith(b))
+                    if (j == i || (j < i && b.Body.Moves) || !b.CollisionEnabled || !a.Overlaps(b) || !a.CanCollideWith(b))
                     {
                         continue;
                     }

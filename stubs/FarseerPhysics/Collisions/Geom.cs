@@ -28,7 +28,7 @@ namespace FarseerGames.FarseerPhysics.Collisions
         public CollisionCategory CollidesWith = CollisionCategory.All;
         /// <summary>Geoms sharing a non-zero group never collide.</summary>
         public int CollisionGroup;
-        /// <summary>False: the geom takes part in no pair.</summary>
+        /// <summary>False: the geom takes part in no new pair.</summary>
         public bool CollisionEnabled = true;
         /// <summary>False: contacts and callbacks still happen, but nothing is pushed.</summary>
         public bool CollisionResponseEnabled = true;
@@ -120,15 +120,15 @@ namespace FarseerGames.FarseerPhysics.Collisions
 
         /// <summary>
         /// The pair filter: both bodies enabled and not disposed, not the same body, not both
-        /// static, no shared non-zero group, both geoms enabled, and either geom accepting the
-        /// other's categories.
+        /// static, no shared non-zero group, and either geom accepting the other's categories.
+        /// CollisionEnabled is not part of it: it only stops new pairs, so a pair already
+        /// touching goes on until it separates.
         /// </summary>
         internal bool CanCollideWith(Geom other)
         {
             Body a = Body, b = other.Body;
             return a != b && a.Enabled && b.Enabled && !a.IsDisposed && !b.IsDisposed && !(a.IsStatic && b.IsStatic)
                 && (CollisionGroup == 0 || CollisionGroup != other.CollisionGroup)
-                && CollisionEnabled && other.CollisionEnabled
                 && ((CollisionCategories & other.CollidesWith) != CollisionCategory.None
                     || (other.CollisionCategories & CollidesWith) != CollisionCategory.None);
         }
