@@ -867,10 +867,10 @@ namespace LevelPipelineContent
 
                     #region Shield
                     // The shield is switched off unless B was held on both this frame and the
-                    // last. The block below turns it back on whenever B is down and red mana
+                    // last and red mana remains. The block below turns it back on whenever B is down and red mana
                     // remains, so the shield stays active only while the button is held and mana
                     // lasts.
-                    if (currentPadState.Buttons.B != ButtonState.Pressed || lastPadState.Buttons.B != ButtonState.Pressed)
+                    if (currentPadState.Buttons.B != ButtonState.Pressed || lastPadState.Buttons.B != ButtonState.Pressed || redMana < shieldCost)
                     {
                         sheildGeom.CollisionEnabled = false;
                         sheildActive = false;

@@ -193,6 +193,11 @@ namespace LevelPipelineContent.Tests
             Put(-250, 0, shooter);
             foreach (int f in Until(game, () => seeds.Any(s => !GameHarness.Field<bool>(s, "seedAlive") && s.SeedBody.Position.X - body.Position.X < 120), 400)) yield return f;
             Assert.True(player.Alive);
+
+            // G06: the shield lasts only while red mana does.
+            foreach (int f in Until(game, () => player.RedMana < 1, 600)) yield return f;
+            foreach (int f in Frames(game, 2)) yield return f;
+            Assert.False(GameHarness.Field<bool>(player, "sheildActive"));
             pad.Press(Buttons.B, false);
             foreach (int f in Until(game, () => !player.Alive, 400)) yield return f;
         }
