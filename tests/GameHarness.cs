@@ -19,7 +19,8 @@ namespace LevelPipelineContent.Tests
     /// Runs the real game (under Xvfb, with OpenAL's null output) and drives it frame by frame
     /// from scripts: each number a script yields is a count of frames to wait. MonoGame cannot
     /// open a second game in one process, so one game runs on a thread of its own for all the
-    /// tests, and each script after the first starts from a fresh start of the game's screens.
+    /// tests, and each script after the first starts from a fresh start of the game's screens,
+    /// with the map cursor and the music volumes as at a boot.
     /// </summary>
     internal static class GameHarness
     {
@@ -99,6 +100,11 @@ namespace LevelPipelineContent.Tests
                 foreach (GameScreen screen in screens.GetScreens())
                     screens.RemoveScreen(screen);
                 screens.CurrentEntry = 0;
+                screens.FadeMusicInActive = screens.FadeMusicOutActive = false;
+                screens.MainThemeVol = 1;
+                screens.MapLayer1Vol = screens.MapLayer2Vol = screens.MapLayer3Vol = screens.MapLayer4Vol = 0;
+                foreach (string category in new[] { "Theme", "World 1", "World 2", "World 3", "World 4" })
+                    screens.AudioEngine.GetCategory(category).SetVolume(category == "Theme" ? 1 : 0);
                 game.Start();
             }));
             try
