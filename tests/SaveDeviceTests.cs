@@ -69,7 +69,7 @@ namespace LevelPipelineContent.Tests
             awards.NewGame(device);
             Assert.False(awards.Load(device).BeatGame);
 
-            Assert.True(File.Exists(Path.Combine(folder, "KaleidoscopeStorage", "awards_save.xml")));
+            Assert.Single(Directory.GetFiles(folder, "awards_save.xml", SearchOption.AllDirectories));
         }
     }
 }
