@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using KaleidoscopeShared;
 using Xunit;
+using static LevelPipelineContent.Tests.GameHarness;
 
 namespace LevelPipelineContent.Tests
 {
@@ -50,8 +50,7 @@ namespace LevelPipelineContent.Tests
                 sg.LostColor2 = recovered < 2;
                 sg.LostColor3 = recovered < 3;
                 sg.LevelCompleted = i >= 9 && i < entry;
-                using (Stream stream = File.Create(SavePath(folder, i)))
-                    new XmlSerializer(typeof(SaveGame)).Serialize(stream, sg);
+                Write(folder, LevelFile(i), sg);
             }
 
             GameHarness.Play(game => Finish(game, folder, entry), folder, true);
@@ -194,25 +193,9 @@ namespace LevelPipelineContent.Tests
             }
         }
 
-        /// <summary>
-        /// Waits until the condition holds, at most the given number of frames.
-        /// </summary>
-        static IEnumerable<int> Until(Func<bool> condition, string what, int frames = 600)
-        {
-            for (int i = 0; i < frames && !condition(); i++)
-                yield return 1;
-            Assert.True(condition(), what);
-        }
-
-        static string SavePath(string folder, int entry)
-        {
-            return Path.Combine(folder, "level" + (entry / 3 + 1) + (entry % 3 + 1) + ".xml");
-        }
-
         static SaveGame Read(string folder, int entry)
         {
-            using (Stream stream = File.OpenRead(SavePath(folder, entry)))
-                return (SaveGame)new XmlSerializer(typeof(SaveGame)).Deserialize(stream);
+            return Read<SaveGame>(folder, LevelFile(entry));
         }
     }
 }

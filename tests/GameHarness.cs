@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
+using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -176,6 +177,42 @@ namespace LevelPipelineContent.Tests
             PropertyInfo entries = typeof(MenuScreen).GetProperty("MenuEntries",
                 BindingFlags.Instance | BindingFlags.NonPublic);
             return ((IList<MenuEntry>)entries.GetValue(menu)).Select(e => e.Text).ToArray();
+        }
+
+        /// <summary>
+        /// Waits a frame at a time until the condition holds, failing after the given frames.
+        /// </summary>
+        public static IEnumerable<int> Until(Func<bool> condition, string what = "the condition", int frames = 600)
+        {
+            for (int i = 0; i < frames && !condition(); i++)
+                yield return 1;
+            Assert.True(condition(), "waited for " + what);
+        }
+
+        /// <summary>
+        /// The save file of the level at a map entry (0 = level11.xml, 11 = level43.xml).
+        /// </summary>
+        public static string LevelFile(int entry)
+        {
+            return "level" + (entry / 3 + 1) + (entry % 3 + 1) + ".xml";
+        }
+
+        /// <summary>
+        /// Writes a save file as the game does, as XML.
+        /// </summary>
+        public static void Write<T>(string folder, string name, T value)
+        {
+            using (FileStream stream = File.Create(Path.Combine(folder, name)))
+                new XmlSerializer(typeof(T)).Serialize(stream, value);
+        }
+
+        /// <summary>
+        /// Reads a save file the game wrote.
+        /// </summary>
+        public static T Read<T>(string folder, string name)
+        {
+            using (FileStream stream = File.OpenRead(Path.Combine(folder, name)))
+                return (T)new XmlSerializer(typeof(T)).Deserialize(stream);
         }
 
         /// <summary>

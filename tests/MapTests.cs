@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Xml.Serialization;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
+using static LevelPipelineContent.Tests.GameHarness;
 
 namespace LevelPipelineContent.Tests
 {
@@ -229,41 +229,12 @@ namespace LevelPipelineContent.Tests
         }
 
         /// <summary>
-        /// The save file of the i-th level on the map (0 = level11.xml, 11 = level43.xml).
-        /// </summary>
-        static string LevelFile(int i)
-        {
-            return "level" + (i / 3 + 1) + (i % 3 + 1) + ".xml";
-        }
-
-        static void Write<T>(string folder, string name, T value)
-        {
-            using (FileStream stream = File.Create(Path.Combine(folder, name)))
-                new XmlSerializer(typeof(T)).Serialize(stream, value);
-        }
-
-        static T Read<T>(string folder, string name)
-        {
-            using (FileStream stream = File.OpenRead(Path.Combine(folder, name)))
-                return (T)new XmlSerializer(typeof(T)).Deserialize(stream);
-        }
-
-        /// <summary>
         /// Resumes from the main menu (Resume Game is its first entry) and waits for the map.
         /// </summary>
         static IEnumerable<int> ToMap(PlatformerGame game)
         {
             foreach (int f in GameHarness.Tap(game, Buttons.A)) yield return f;
             Assert.IsType<MapScreen>(GameHarness.Top(game));
-        }
-
-        /// <summary>
-        /// Waits a frame at a time until the condition holds, at most the given frames.
-        /// </summary>
-        static IEnumerable<int> Until(Func<bool> condition, int frames = 300)
-        {
-            for (int i = 0; i < frames && !condition(); i++)
-                yield return 1;
         }
 
         #endregion
