@@ -23,18 +23,7 @@ namespace LevelPipelineContent.Tests
         static readonly int[] unlocks = { 0, 2, 4, 7, 10, 12, 15, 18, 20, 21, 21, 21 };
 
         [Theory]
-        [InlineData(1, 1)]
-        [InlineData(1, 2)]
-        [InlineData(1, 3)]
-        [InlineData(2, 1)]
-        [InlineData(2, 2)]
-        [InlineData(2, 3)]
-        [InlineData(3, 1)]
-        [InlineData(3, 2)]
-        [InlineData(3, 3)]
-        [InlineData(4, 1)]
-        [InlineData(4, 2)]
-        [InlineData(4, 3)]
+        [MemberData(nameof(GameHarness.Levels), MemberType = typeof(GameHarness))]
         public void EveryLevelOpensFromTheMapAndCanBeFinished(int world, int level)
         {
             int entry = world * 3 + level - 4;

@@ -180,6 +180,19 @@ namespace LevelPipelineContent.Tests
         }
 
         /// <summary>
+        /// The twelve levels, as world and level numbers.
+        /// </summary>
+        public static IEnumerable<object[]> Levels
+        {
+            get
+            {
+                for (int world = 1; world <= 4; world++)
+                    for (int level = 1; level <= 3; level++)
+                        yield return new object[] { world, level };
+            }
+        }
+
+        /// <summary>
         /// Waits a frame at a time until the condition holds, failing after the given frames.
         /// </summary>
         public static IEnumerable<int> Until(Func<bool> condition, string what = "the condition", int frames = 600)

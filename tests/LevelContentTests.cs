@@ -21,18 +21,7 @@ namespace LevelPipelineContent.Tests
         }
 
         [Theory]
-        [InlineData(1, 1)]
-        [InlineData(1, 2)]
-        [InlineData(1, 3)]
-        [InlineData(2, 1)]
-        [InlineData(2, 2)]
-        [InlineData(2, 3)]
-        [InlineData(3, 1)]
-        [InlineData(3, 2)]
-        [InlineData(3, 3)]
-        [InlineData(4, 1)]
-        [InlineData(4, 2)]
-        [InlineData(4, 3)]
+        [MemberData(nameof(GameHarness.Levels), MemberType = typeof(GameHarness))]
         public void LevelLoadsAndHoldsItsEnding(int world, int level)
         {
             Level lvl = Load(world, level);
