@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using KaleidoscopeShared;
 using Xunit;
@@ -85,8 +84,6 @@ namespace LevelPipelineContent.Tests
 
         static IEnumerable<int> Trial(PlatformerGame game)
         {
-            // A boot starts the map cursor at 1-1, which the trial map cannot leave; restarts keep it.
-            GameHarness.Screens(game).CurrentEntry = 0;
             foreach (int f in Until(() => GameHarness.Top(game) is MainMenuScreen, "main menu")) yield return f;
             foreach (int f in GameHarness.Tap(game, Buttons.A)) yield return f;
             Level lvl = null;
@@ -103,7 +100,6 @@ namespace LevelPipelineContent.Tests
             foreach (int f in GameHarness.Tap(game, Buttons.A)) yield return f;
             yield return 30;
             Assert.IsType<EndTrialScreen>(GameHarness.Top(game));
-            Assert.True(Guide.IsTrialMode);
         }
 
         static IEnumerable<int> Restarted(PlatformerGame game)

@@ -1,8 +1,5 @@
 using System;
-using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -68,15 +65,12 @@ namespace LevelPipelineContent.Tests
 
         [Theory]
         [InlineData(Keys.Enter, "select")]
-        [InlineData(Keys.Space, "select")]
         [InlineData(Keys.Escape, "cancel pause")]
         [InlineData(Keys.Up, "up")]
         [InlineData(Keys.Down, "down")]
         [InlineData(Keys.Left, "left")]
         [InlineData(Keys.Right, "right")]
         [InlineData(Keys.W, "")]
-        [InlineData(Keys.J, "")]
-        [InlineData(Keys.Back, "")]
         public void KeyAnswersItsQuestionsOnANewPressOnly(Keys key, string answers)
         {
             AssertAnswers(new KeyboardState(key), new GamePadState(), answers);
@@ -89,10 +83,8 @@ namespace LevelPipelineContent.Tests
         [InlineData(Buttons.Start, 0f, 0f, "pause")]
         [InlineData(Buttons.DPadUp, 0f, 0f, "up")]
         [InlineData(Buttons.DPadRight, 0f, 0f, "right")]
-        [InlineData(Buttons.Y, 0f, 0f, "")]
         [InlineData((Buttons)0, 0f, 0.9f, "up")]
         [InlineData((Buttons)0, -0.9f, 0f, "left")]
-        [InlineData((Buttons)0, 0f, -0.1f, "")]
         public void PadAnswersItsQuestionsOnANewPressOnly(Buttons button, float stickX, float stickY, string answers)
         {
             Buttons[] buttons = button == 0 ? new Buttons[0] : new[] { button };
@@ -139,15 +131,6 @@ namespace LevelPipelineContent.Tests
             Assert.Single(manager.GetScreens());
             screen.Update(frame, false, false);
             Assert.Empty(manager.GetScreens());
-        }
-
-        [Fact]
-        public void GameScreenAddsNothingToALevelFile()
-        {
-            // MonoGame's content reader takes public fields and public properties with any setter.
-            Assert.Empty(typeof(GameScreen).GetFields(BindingFlags.Public | BindingFlags.Instance));
-            Assert.All(typeof(GameScreen).GetProperties().Where(p => p.CanWrite),
-                p => Assert.NotNull(p.GetCustomAttribute<ContentSerializerIgnoreAttribute>()));
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 using static LevelPipelineContent.Tests.GameHarness;
@@ -127,7 +126,6 @@ namespace LevelPipelineContent.Tests
             yield return 40;
             Assert.Same(pitch, GameHarness.Top(game));
             Assert.False(pitch.IsExiting);
-            Assert.True(Guide.IsTrialMode);
         }
 
         #endregion

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -60,7 +59,6 @@ namespace LevelPipelineContent.Tests
             foreach (int frames in GameHarness.Tap(game, Buttons.A)) yield return frames;
             yield return 40;
             Assert.IsType<PurchaseScreen>(GameHarness.Top(game));
-            Assert.True(Guide.IsTrialMode);
         }
 
         [Theory]

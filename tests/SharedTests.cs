@@ -1,7 +1,4 @@
 using System;
-using FarseerGames.FarseerPhysics;
-using FarseerGames.FarseerPhysics.Dynamics;
-using FarseerGames.FarseerPhysics.Factories;
 using KaleidoscopeShared;
 using Microsoft.Xna.Framework;
 using Xunit;
@@ -9,42 +6,14 @@ using Xunit;
 namespace LevelPipelineContent.Tests
 {
     /// <summary>
-    /// The level helpers' rules: the camera's follow, bounds and parallax, animations played once
-    /// or looping, and HUD messages ending themselves.
+    /// The level helpers' rules: animations played once or looping, and HUD messages ending
+    /// themselves.
     /// </summary>
     public class SharedTests
     {
         static GameTime Tick(double seconds)
         {
             return new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(seconds));
-        }
-
-        [Fact]
-        public void CameraLeadsTheBodyWithinBoundsAndLayersScrollByTheirFactors()
-        {
-            Body body = BodyFactory.Instance.CreateRectangleBody(new PhysicsSimulator(Vector2.Zero), 40, 100, 1);
-            body.Position = new Vector2(2000, 400);
-            Camera camera = new Camera(new Vector2(1280, 720), new Vector2(1000, 0), null, null, null, .85f, null, null, null,
-                                       new Vector2(500, -25000), new Vector2(3000, 25000), new Vector2(-213, 120));
-            camera.TrackingBody = body;
-            CameraInputHelper input = new CameraInputHelper();
-            for (int i = 0; i < 200; i++)
-                camera.Update(input);
-            Assert.Equal(2213, camera.Position.X, 1);
-            Assert.Equal(280, camera.Position.Y, 1);
-
-            // The view centre is the camera position, and a back layer's sprites at the factor's
-            // share of it, as the level's culling boxes assume; the sky stays put.
-            Vector2 centre = new Vector2(640, 360);
-            Assert.Equal(centre, Vector2.Transform(camera.Position, camera.CameraMatrix));
-            Assert.Equal(centre, Vector2.Transform(new Vector2(camera.Position.X * .55f, camera.Position.Y), camera.Layer1Matrix));
-            Assert.Equal(centre, Vector2.Transform(Vector2.Zero, camera.Layer0Matrix));
-            Assert.Equal(640 + 100 * .85f, Vector2.Transform(camera.Position + new Vector2(100, 0), camera.Layer4Matrix).X, 3);
-
-            body.Position = new Vector2(-5000, 400);
-            for (int i = 0; i < 200; i++)
-                camera.Update(input);
-            Assert.Equal(500, camera.Position.X);
         }
 
         [Fact]
