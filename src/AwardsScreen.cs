@@ -108,6 +108,11 @@ namespace LevelPipelineContent
             }
         }
 
+        public override void UnloadContent()
+        {
+            content.Unload();
+        }
+
         #endregion
 
         #region Update and Draw

@@ -192,9 +192,10 @@ namespace LevelPipelineContent
 
         public override void UnloadContent()
         {
-            // Only the sound bank is disposed; the engine and wave bank are not released here.
             content.Unload();
             soundBank.Dispose();
+            waveBank.Dispose();
+            audioEngine.Dispose();
         }
 
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
@@ -204,7 +205,7 @@ namespace LevelPipelineContent
             // update credits
             slides[slideCount].Update(gameTime);
             // A slide marks itself inactive when finished, which advances the show; after the
-            // last, the map screen loads.
+            // last, the map screen loads once, as this screen keeps updating while it leaves.
             if(!slides[slideCount].MessageActive)
             {
                 // Count() is the LINQ extension here and equals slides.Count.
@@ -213,7 +214,7 @@ namespace LevelPipelineContent
                     slideCount++;
                     slides[slideCount].MessageActive = true;
                 }
-                else
+                else if (!IsExiting)
                 {
                     ExitScreen();
                     LoadingScreen.Load(ScreenManager, true, null, new MapScreen());
@@ -252,6 +253,7 @@ namespace LevelPipelineContent
                 tintEmitter.Trigger(new Vector2(backgroundLeft.Width - 300, -20));
             }
 
+            audioEngine.Update();
         }
 
         public override void HandleInput(InputState input)

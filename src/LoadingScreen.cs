@@ -104,6 +104,12 @@ namespace LevelPipelineContent
 
             }
         }
+
+        // Unload
+        public override void UnloadContent()
+        {
+            content.Unload();
+        }
         
         // Update
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)

@@ -16,12 +16,12 @@ namespace LevelPipelineContent
         public void Save(SaveAwards sg, StorageDevice device)
         {
             // Open a storage container
-            StorageContainer container = device.OpenContainer("KaleidoscopeStorage");
+            using StorageContainer container = device.OpenContainer("KaleidoscopeStorage");
 
             string filename = Path.Combine(container.Path, "awards_save.xml");
 
             // Create the file
-            FileStream file = File.Create(filename);
+            using FileStream file = File.Create(filename);
 
             // Convert the object to XML data and put it in the stream
             XmlSerializer serializer = new XmlSerializer(typeof(SaveAwards));
@@ -42,7 +42,7 @@ namespace LevelPipelineContent
             SaveAwards sg = new SaveAwards();
 
             // Open the storage container
-            StorageContainer container = device.OpenContainer("KaleidoscopeStorage");
+            using StorageContainer container = device.OpenContainer("KaleidoscopeStorage");
 
             string filename = Path.Combine(container.Path, "awards_save.xml");
 
@@ -50,7 +50,7 @@ namespace LevelPipelineContent
             if(!File.Exists(filename))
             {
                 //Create the file if it doesn't exist
-                FileStream fileD = File.Create(filename);
+                using FileStream fileD = File.Create(filename);
 
                 // Create a set of unearned awards, convert the object to XML and save it to the file
                 sg.Pigments100 = false;
@@ -71,7 +71,7 @@ namespace LevelPipelineContent
             }
 
             // Open the file
-            FileStream file = File.Open(filename, FileMode.Open, FileAccess.Read);
+            using FileStream file = File.Open(filename, FileMode.Open, FileAccess.Read);
 
             // Convert the XML file to an object
             XmlSerializer serializer2 = new XmlSerializer(typeof(SaveAwards));
@@ -93,14 +93,14 @@ namespace LevelPipelineContent
             SaveAwards sg = new SaveAwards();
 
             // Open a storage container
-            StorageContainer container = device.OpenContainer("KaleidoscopeStorage");
+            using StorageContainer container = device.OpenContainer("KaleidoscopeStorage");
 
             // This is the same file name used by Save and Load. FileMode.Create below empties any
             // existing save, so every earned award is reset.
             string filename = Path.Combine(container.Path, "awards_save.xml");
             
             // Begin the write operation
-            FileStream file = File.Open(filename, FileMode.Create);
+            using FileStream file = File.Open(filename, FileMode.Create);
 
             // Create a set of unearned awards
             sg.Pigments100 = false;

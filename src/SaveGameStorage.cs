@@ -19,7 +19,7 @@ namespace LevelPipelineContent
         /// </summary>
         public void Save(SaveGame sg, StorageDevice device)
         {
-            StorageContainer container = device.OpenContainer("KaleidoscopeStorage");
+            using StorageContainer container = device.OpenContainer("KaleidoscopeStorage");
             // The file name is built from the Level string as given, so "12" and "012" name
             // different files.
             string path = Path.Combine(container.Path, "level" + sg.Level + "save.xml");
@@ -66,14 +66,14 @@ namespace LevelPipelineContent
 
             // File.Create truncates any existing save for this level, so the new data replaces it
             // completely.
-            FileStream myWriter = File.Create(path);
+            using FileStream myWriter = File.Create(path);
             XmlSerializer mySerializer = new XmlSerializer(typeof(SaveGame));
 
             mySerializer.Serialize(myWriter, sg);
             myWriter.Close();
 
             // The container is disposed only after the stream is closed; an exception thrown
-            // before this line leaves both open.
+            // before this line leaves both to their using declarations, which close them too.
             container.Dispose();
         }
 
@@ -86,14 +86,14 @@ namespace LevelPipelineContent
         {
             SaveGame sg = new SaveGame();
 
-            StorageContainer container = device.OpenContainer("KaleidoscopeStorage");
+            using StorageContainer container = device.OpenContainer("KaleidoscopeStorage");
             // The int ID is formatted with ToString, so 11 maps to the same file as the string
             // overload given "11".
             string path = Path.Combine(container.Path, "level" + levelID + "save.xml");
 
             if (!File.Exists(path))
             {
-                FileStream myWriter = File.Create(path);
+                using FileStream myWriter = File.Create(path);
 
                 // An ID outside the twelve known levels leaves Name null in the default save.
                 switch (levelID)
@@ -161,7 +161,7 @@ namespace LevelPipelineContent
             
             // The save is always read back from the file, so what is returned is the deserialized
             // struct, not the defaults built above.
-            FileStream myReader = File.Open(path, FileMode.Open, FileAccess.Read);
+            using FileStream myReader = File.Open(path, FileMode.Open, FileAccess.Read);
             XmlSerializer mySerializer = new XmlSerializer(typeof(SaveGame));
 
             sg = (SaveGame)mySerializer.Deserialize(myReader);
@@ -178,12 +178,12 @@ namespace LevelPipelineContent
         {
             SaveGame sg = new SaveGame();
            
-            StorageContainer container = device.OpenContainer("KaleidoscopeStorage");
+            using StorageContainer container = device.OpenContainer("KaleidoscopeStorage");
             string path = Path.Combine(container.Path, "level" + levelIDString + "save.xml");
 
             if (!File.Exists(path) && !File.Exists(path))
             {
-                FileStream myWriter = File.Create(path);
+                using FileStream myWriter = File.Create(path);
 
                 switch (levelIDString)
                 {
@@ -244,7 +244,7 @@ namespace LevelPipelineContent
                 myWriter.Close();
             }
 
-            FileStream myReader = File.Open(path, FileMode.Open, FileAccess.Read);
+            using FileStream myReader = File.Open(path, FileMode.Open, FileAccess.Read);
             XmlSerializer mySerializer = new XmlSerializer(typeof(SaveGame));
 
             sg = (SaveGame)mySerializer.Deserialize(myReader);
@@ -262,12 +262,12 @@ namespace LevelPipelineContent
         {
             SaveGame sg = new SaveGame();
             
-            StorageContainer container = device.OpenContainer("KaleidoscopeStorage");
+            using StorageContainer container = device.OpenContainer("KaleidoscopeStorage");
             string path = Path.Combine(container.Path, "level" + levelIDString + "save.xml");
 
             // FileMode.Create replaces an existing file or creates a new one, which resets the
             // level's progress.
-            FileStream myWriter = File.Open(path, FileMode.Create);
+            using FileStream myWriter = File.Open(path, FileMode.Create);
 
             XmlSerializer myNewSerializer;
 

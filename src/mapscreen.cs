@@ -176,9 +176,9 @@ namespace LevelPipelineContent
 		    {
 			    int filenumber = num + j;
 			    // LoadGame replaces the sg field with a new deserialised object, so each list slot
-			    // gets that load's result. If a load does not call back, sg still holds the
-			    // previous object and the same instance is added again, so a level without a file
-			    // repeats the preceding level's data (or the default SaveGame for the first).
+			    // gets that load's result. A level without a file keeps the state New Game writes:
+			    // all three colours lost and the level not completed.
+			    sg = new SaveGame { LostColor1 = true, LostColor2 = true, LostColor3 = true };
 			    ScreenManager.SaveDevice.Load("level" + filenumber + ".xml", LoadGame);
 			    // savedGames is indexed in parallel with levelEntries (index 0 is level 1-1, index
 			    // 11 is level 4-3), so the add order must match the entry order built in the

@@ -75,6 +75,31 @@ namespace LevelPipelineContent.Tests
         }
 
         [Fact]
+        public void CreditsThatRunToTheirEndLoadTheMapOnce()
+        {
+            GameHarness.Play(game => CreditsEnd(game));
+        }
+
+        static IEnumerable<int> CreditsEnd(PlatformerGame game)
+        {
+            foreach (int f in Until(() => GameHarness.Top(game) is MainMenuScreen, "main menu")) yield return f;
+            CreditsScreen credits = new CreditsScreen();
+            GameHarness.Screens(game).AddScreen(credits, null);
+            // Only the last slide is left, and it has finished.
+            List<HUDMessage> slides = GameHarness.Field<List<HUDMessage>>(credits, "slides");
+            slides.RemoveRange(0, slides.Count - 1);
+
+            HashSet<LoadingScreen> loading = new HashSet<LoadingScreen>();
+            Func<bool> map = () =>
+            {
+                loading.UnionWith(GameHarness.Screens(game).GetScreens().OfType<LoadingScreen>());
+                return GameHarness.Top(game) is MapScreen;
+            };
+            foreach (int f in Until(map, "map")) yield return f;
+            Assert.Single(loading);
+        }
+
+        [Fact]
         public void TrialEndsAfterALevelAndItsAwardOutlastsARestart()
         {
             string folder = GameHarness.NewFolder();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 using static LevelPipelineContent.Tests.GameHarness;
@@ -19,7 +20,10 @@ namespace LevelPipelineContent.Tests
         [Fact]
         public void ResumeComesFirstWithASaveAndOpensTheMapWithItsLostColorTotal()
         {
-            GameHarness.Play(game => Resume(game), Saves(5));
+            // Level 1-3 has no file: it adds no colours, where 1-2's two would count again.
+            string folder = Saves(5);
+            File.Delete(Path.Combine(folder, LevelFile(2)));
+            GameHarness.Play(game => Resume(game), folder);
         }
 
         static IEnumerable<int> Resume(PlatformerGame game)
@@ -194,11 +198,12 @@ namespace LevelPipelineContent.Tests
             ScreenManager screens = GameHarness.Screens(game);
             foreach (int f in Until(() => screens.MapLayer1Vol >= 1)) yield return f;
             foreach (int f in GameHarness.Tap(game, Buttons.B)) yield return f;
-            Assert.IsType<LoadingScreen>(GameHarness.Top(game));
+            LoadingScreen loading = Assert.IsType<LoadingScreen>(GameHarness.Top(game));
 
             foreach (int f in Until(() => GameHarness.Top(game) is MainMenuScreen)) yield return f;
             Assert.Equal(new[] { typeof(BackgroundScreen), typeof(MainMenuScreen) },
                 screens.GetScreens().Select(s => s.GetType()));
+            Assert.True(GameHarness.Field<Texture2D>(loading, "backgroundTexture").IsDisposed);
             Assert.True(screens.MainThemeVol >= 1 && screens.MapLayer1Vol < 0.05f);
         }
 
