@@ -86,11 +86,15 @@ namespace LevelPipelineContent
         public void Update(GameTime gameTime, Player player)
         {
             // The audible range is a box, 1200 across and 600 up or down from the centre, not a
-            // circle.
+            // circle; the loop stops outside it.
             if (!closed && MathHelper.Distance(player.PlayerBody.Position.X, Body.Position.X) <= 1200 &&
                 MathHelper.Distance(player.PlayerBody.Position.Y, Body.Position.Y) <= 600)
             {
                 sfxBlackHoleLoop.Play();
+            }
+            else
+            {
+                sfxBlackHoleLoop.Stop();
             }
 
             rotation += 0.1f;

@@ -140,6 +140,9 @@ namespace LevelPipelineContent
                 waiting = true;
                 Body.Position += new Vector2(6, 0);
             }
+            // The platform moves this update only if it is not pausing, also on the update a pause
+            // ends.
+            bool moving = !waiting;
             if (waiting)
             {
                 waitTime -= gameTime.ElapsedGameTime.TotalSeconds;
@@ -162,7 +165,7 @@ namespace LevelPipelineContent
             if (player.Feet < Body.Position.Y)
             {
                 Geom.CollisionResponseEnabled = true;
-                if (PlayerColliding && player.PlayerAction == PlayerAction.Idle && !waiting)
+                if (PlayerColliding && player.PlayerAction == PlayerAction.Idle && moving)
                 {
                     // An idle player touching the platform is moved by the same step as the
                     // platform so they ride it; a player doing anything else is not carried.

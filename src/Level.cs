@@ -161,6 +161,7 @@ namespace LevelPipelineContent
         AABB screenBounds4, screenBounds3, screenBounds2, screenBounds1;
         Matrix cameraMatrix;
         List<int> usedRandomInts = new List<int>();
+        Random random = new Random();
 
         double respawnTime = .5, defaultRespawnTime = .5;
         int layersFilled, enemiesKilled;
@@ -319,7 +320,7 @@ namespace LevelPipelineContent
                     while (found)
                     {
                         found = false;
-                        for (int j = 0; j < terrains.Count - 1; j++)
+                        for (int j = 0; j < terrains.Count; j++)
                         {
                             Terrain t2 = terrains[j];
                             // The position check keeps a piece from matching itself. Two pieces at
@@ -912,6 +913,13 @@ namespace LevelPipelineContent
             // the next screen.
             Physics.Simulator.Clear();
             soundBank.Dispose();
+            waveBank.Dispose();
+            audioEngine.Dispose();
+            // The render targets are made outside the content manager, so they are released here.
+            mainTarget.Dispose();
+            gameTarget.Dispose();
+            bloomTarget[0].Dispose();
+            bloomTarget[1].Dispose();
         }
         #endregion
 
@@ -1756,8 +1764,7 @@ namespace LevelPipelineContent
         /// </summary>
         private int RandomInt(int min, int max)
         {
-            Random rnd = new Random();
-            int res = rnd.Next(min, max);
+            int res = random.Next(min, max);
 
             return res;
         }
@@ -1825,6 +1832,7 @@ namespace LevelPipelineContent
                         this.sg.LostColor1 = false;
                         this.sg.LostColor2 = false;
                         this.sg.LostColor3 = false;
+                        this.sg.CapacityUpgrade = false;
                         if (!this.sg.LevelCompleted)
                         {
                             this.sg.LevelCompleted = this.completed;
@@ -1851,7 +1859,7 @@ namespace LevelPipelineContent
                             else if (item.ItemType == ItemType.PigmentUpgrade)
                             {
                                 PigmentUpgrade pigUp = (PigmentUpgrade)item;
-                                pigUp.Active = this.sg.CapacityUpgrade;
+                                this.sg.CapacityUpgrade = pigUp.Active;
                             }
                         }
 
@@ -1879,8 +1887,9 @@ namespace LevelPipelineContent
 
         /// <summary>
         /// Writes this level's totals into the save. Pigments and enemies are added to the counts
-        /// loaded at start. LevelCompleted never goes back to false once set. Lost colours are
-        /// cleared and then set from the items still in the list. World 4 marks all three.
+        /// loaded at start. LevelCompleted never goes back to false once set. Lost colours and the
+        /// capacity upgrade are cleared and then set from the items still in the list. World 4
+        /// marks all three colours.
         /// </summary>
         private void LevelComplete()
         {
@@ -1893,6 +1902,7 @@ namespace LevelPipelineContent
             this.sg.LostColor1 = false;
             this.sg.LostColor2 = false;
             this.sg.LostColor3 = false;
+            this.sg.CapacityUpgrade = false;
             if (!this.sg.LevelCompleted)
             {
                 this.sg.LevelCompleted = this.completed;
@@ -1919,7 +1929,7 @@ namespace LevelPipelineContent
                 else if (item.ItemType == ItemType.PigmentUpgrade)
                 {
                     PigmentUpgrade pigUp = (PigmentUpgrade)item;
-                    pigUp.Active = this.sg.CapacityUpgrade;
+                    this.sg.CapacityUpgrade = pigUp.Active;
                 }
             }
 

@@ -119,7 +119,8 @@ namespace LevelPipelineContent
             this.destinationRect =
                 new Rectangle((int)position.X - (width / 2), (int)position.Y - (height / 2), width, height);
 
-            this.origin = new Vector2(destinationRect.Width / 2, destinationRect.Height / 2);
+            // The destination-rectangle overload takes the origin in texture pixels.
+            this.origin = new Vector2(Texture.Width / 2, Texture.Height / 2);
 
             // Half the width and height is subtracted and then added back, so X and Y come out as
             // the integer part of Position. Draw uses this rectangle as the destination.

@@ -1032,7 +1032,7 @@ namespace LevelPipelineContent
                     break;
 
                 case PlayerAction.DoubleJump:
-                    Action = "Float";
+                    Action = "DoubleJump";
                     break;
             }
             #endregion

@@ -291,10 +291,10 @@ namespace LevelPipelineContent
                     if (charge)
                     {
                         charge = false;
-                        // Ending a charge undoes the +200 maxSpeed, but speed returns to 1000
-                        // rather than the starting 1500, so later patrols push weaker.
+                        // Ending a charge undoes the +200 maxSpeed and returns speed to the
+                        // starting 1500.
                         maxSpeed -= 200;
-                        speed.X = 1000;
+                        speed.X = 1500;
                         Sprite.CurrentAnimationName = "Walk";
                     }
                 }
@@ -309,7 +309,7 @@ namespace LevelPipelineContent
                     {
                         charge = false;
                         maxSpeed -= 200;
-                        speed.X = 1000;
+                        speed.X = 1500;
                         Sprite.CurrentAnimationName = "Walk";
                     }
                 }

@@ -263,8 +263,8 @@ namespace LevelPipelineContent
 
                 if (seeds != null)
                 {
-                    // Removing seed i shifts the next seed down into slot i, and the increment
-                    // then skips it until the next frame.
+                    // Removing seed i shifts the next seed down into slot i, so i steps back to
+                    // update it this frame too.
                     for (int i = 0; i < seeds.Count; i++)
                     {
                         Seed seed = seeds[i];
@@ -274,6 +274,7 @@ namespace LevelPipelineContent
                             seeds.Remove(seed);
                             seed.Reset();
                             seedPool.Insert(seed);
+                            i--;
                         }
                     }
                 }

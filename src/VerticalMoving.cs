@@ -105,6 +105,9 @@ namespace LevelPipelineContent
                     Body.Position += new Vector2(0, 6f);
 
                 }
+                // The platform moves this update only if it is not pausing, also on the update a
+                // pause ends.
+                bool moving = !waiting;
                 if (waiting)
                 {
                     waitTime -= gameTime.ElapsedGameTime.TotalSeconds;
@@ -124,7 +127,7 @@ namespace LevelPipelineContent
                 if (player.Feet < Body.Position.Y)
                 {
                     Geom.CollisionResponseEnabled = true;
-                    if (PlayerColliding == true && player.PlayerAction == PlayerAction.Idle && waiting == false)
+                    if (PlayerColliding == true && player.PlayerAction == PlayerAction.Idle && moving)
                     {
                         // Moves the standing player by the same step as the platform so they ride
                         // along instead of sliding.

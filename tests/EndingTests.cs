@@ -38,6 +38,7 @@ namespace LevelPipelineContent.Tests
                 sg.LostColor2 = recovered < 2;
                 sg.LostColor3 = recovered < 3;
                 sg.LevelCompleted = i >= 9 && i < entry;
+                sg.CapacityUpgrade = i == entry;
                 Write(folder, LevelFile(i), sg);
             }
 
@@ -68,6 +69,7 @@ namespace LevelPipelineContent.Tests
             foreach (int f in Until(() => GameHarness.Top(game) is MapScreen, "map after the level")) yield return f;
             SaveGame saved = Read(folder, entry);
             Assert.Equal(lvl.WorldID + lvl.LevelID, saved.Level);
+            Assert.False(saved.CapacityUpgrade);
             if (lvl.WorldID == "4")
                 Assert.Equal(entry < 11, saved.LevelCompleted);
             else
@@ -134,9 +136,10 @@ namespace LevelPipelineContent.Tests
         }
 
         /// <summary>
-        /// From the map: moves the cursor to the entry, opens the level and finishes it by its
-        /// rule: three lanterns of the lost colour in world 3, four black holes closed with LB and
-        /// RB in turn, else the lost colour itself. The player is moved there to skip the travel.
+        /// From the map: moves the cursor to the entry, opens the level, takes the capacity upgrade
+        /// and finishes it by its rule: three lanterns of the lost colour in world 3, four black
+        /// holes closed with LB and RB in turn, else the lost colour itself. The player is moved
+        /// there to skip the travel.
         /// </summary>
         static IEnumerable<int> Play(PlatformerGame game, int entry, Action<Level> opened)
         {
@@ -154,6 +157,11 @@ namespace LevelPipelineContent.Tests
             foreach (int f in Until(() => (lvl = GameHarness.Top(game) as Level) != null, "level", 900)) yield return f;
             opened(lvl);
             Player player = GameHarness.Field<Player>(lvl, "player");
+
+            // The capacity upgrade is taken first, so the save records it as taken.
+            int capacity = player.RedCapacity;
+            player.PlayerBody.Position = lvl.items.OfType<PigmentUpgrade>().Single().Position;
+            foreach (int f in Until(() => player.RedCapacity > capacity, "upgrade")) yield return f;
             LostColor color = lvl.items.OfType<LostColor>().FirstOrDefault();
             List<BlackHole> holes = lvl.altWorldObjects.OfType<BlackHole>().ToList();
 
