@@ -124,10 +124,9 @@ namespace LevelPipelineContent
             // Put the awards in the correct state
             for (int i = 0; i < awards.Count; i++)
             {
-                AwardEntry at = awards[i];
                 // Only the entry at selectedEntry is marked. None are marked while another screen
                 // has focus.
-                at.IsSelected = (IsActive && (i == selectedEntry));
+                awards[i].IsSelected = (IsActive && (i == selectedEntry));
             }
         }
 

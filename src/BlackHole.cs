@@ -28,7 +28,7 @@ namespace LevelPipelineContent
         float rotation;
         bool closed = false;
         Rectangle rect;
-        string name;
+        string textureName;
         double scale = 1;
         Texture2D outerCircle, innerCircle;
         [ContentSerializerIgnore]
@@ -199,8 +199,8 @@ namespace LevelPipelineContent
 
         public string TextureName
         {
-            get { return name; }
-            set { name = value; }
+            get { return textureName; }
+            set { textureName = value; }
         }
 
         [ContentSerializerIgnore]

@@ -29,7 +29,7 @@ namespace LevelPipelineContent
         /// <summary>
         /// Index of the one slide being shown and updated; it only ever counts up.
         /// </summary>
-        int slideCount = 0;
+        int currentSlide = 0;
 
         // scene textures
         Texture2D backgroundLeft;
@@ -143,7 +143,7 @@ namespace LevelPipelineContent
             {
                 m.MessageActive = false;
             }
-            slides[slideCount].MessageActive = true;
+            slides[currentSlide].MessageActive = true;
 
 
             // background assets
@@ -203,16 +203,16 @@ namespace LevelPipelineContent
             base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
 
             // update credits
-            slides[slideCount].Update(gameTime);
+            slides[currentSlide].Update(gameTime);
             // A slide marks itself inactive when finished, which advances the show; after the
             // last, the map screen loads once, as this screen keeps updating while it leaves.
-            if(!slides[slideCount].MessageActive)
+            if(!slides[currentSlide].MessageActive)
             {
                 // Count() is the LINQ extension here and equals slides.Count.
-                if( slideCount + 1 < slides.Count())
+                if( currentSlide + 1 < slides.Count())
                 {
-                    slideCount++;
-                    slides[slideCount].MessageActive = true;
+                    currentSlide++;
+                    slides[currentSlide].MessageActive = true;
                 }
                 else if (!IsExiting)
                 {
@@ -222,7 +222,7 @@ namespace LevelPipelineContent
             }
 
             // fade volume if last slide
-            if (slideCount == slides.Count() - 1)
+            if (currentSlide == slides.Count() - 1)
             {
                 // wait a moment
                 fadeDelay -= gameTime.ElapsedGameTime.TotalSeconds;
@@ -292,7 +292,7 @@ namespace LevelPipelineContent
             spriteBatch.Draw(sceneRight, new Vector2(sceneLeft.Width, 0), Color.White);
 
             // credits
-            slides[slideCount].Draw(spriteBatch);
+            slides[currentSlide].Draw(spriteBatch);
 
             spriteBatch.End();
 

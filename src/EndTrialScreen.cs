@@ -150,7 +150,7 @@ namespace LevelPipelineContent
 
             // TransitionAlpha runs 0 to 255, so the screen behind darkens to at most two thirds:
             // 255 * 2 / 3 = 170.
-            ScreenManager.FadeBackBufferToBlack(((int)(TransitionAlpha * 2)) / 3);
+            ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 2 / 3);
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
 
             Vector2 viewportSize = new Vector2(viewport.Width, viewport.Height);

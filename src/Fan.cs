@@ -51,12 +51,10 @@ namespace LevelPipelineContent
 
             // The wind box spans the 200-pixel fan width and runs from 40 units below Position up
             // to FanHeight above it (smaller Y is up).
-            Vector2 upperLeftCorner = Vector2.Add(Position, new Vector2(100, 40));
-            Vector2 downRightCorner = Vector2.Subtract(Position, new Vector2(100, (float)fanHeight));
+            Vector2 downRightCorner = Vector2.Add(Position, new Vector2(100, 40));
+            Vector2 upperLeftCorner = Vector2.Subtract(Position, new Vector2(100, (float)fanHeight));
 
-            // AABB takes the minimum corner first, so the variable names are swapped relative to
-            // what they hold.
-            windRange = new AABB(downRightCorner,upperLeftCorner);
+            windRange = new AABB(upperLeftCorner,downRightCorner);
 
             base.LoadContent(content);
         }

@@ -222,7 +222,7 @@ namespace LevelPipelineContent
                 // origin of half the texture size makes rotation pivot about the centre.
                 spriteBatch.Draw(texture, new Rectangle(DestinationRectangle.X + width / 2, DestinationRectangle.Y + height / 2,
                     width, height), null, Color.White, (float)rotation,
-                    new Vector2((float)(texture.Width / 2), (float)(texture.Height / 2)),
+                    new Vector2(texture.Width / 2, texture.Height / 2),
                     SpriteEffects.None, 1f);
             }
             else if (texture != null)
@@ -236,8 +236,8 @@ namespace LevelPipelineContent
                     width, height);
 
                 spriteBatch.Draw(texture, new Rectangle(DestinationRectangle.X + width / 2, DestinationRectangle.Y + height / 2,
-                    width, height), null, Color.White, (float)itemBody.Rotation,
-                    new Vector2((float)(texture.Width / 2), (float)(texture.Height / 2)),
+                    width, height), null, Color.White, itemBody.Rotation,
+                    new Vector2(texture.Width / 2, texture.Height / 2),
                     SpriteEffects.None, 1f);
             }
         }

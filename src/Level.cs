@@ -270,10 +270,8 @@ namespace LevelPipelineContent
             blackScreenTex = content.Load<Texture2D>("Textures/global_screen_black");
             titleTexture = content.Load<Texture2D>("Textures/global_title_" + this.worldID + "_" + this.levelID);
 
-            Texture2D titleTex = titleTexture;
-
             int titlex = this.ScreenManager.GraphicsDevice.Viewport.Width / 2 - titleTexture.Width / 2;
-            HUDMessage hudTitle = new HUDMessage(titleTex, new Vector2(titlex, this.ScreenManager.GraphicsDevice.Viewport.Height / 2 - titleTexture.Height / 2), .01f, 2.5, true);
+            HUDMessage hudTitle = new HUDMessage(titleTexture, new Vector2(titlex, this.ScreenManager.GraphicsDevice.Viewport.Height / 2 - titleTexture.Height / 2), .01f, 2.5, true);
             hudMessages.Add(hudTitle);
 
             HUDMessage hudFade = new HUDMessage(blackScreenTex, Vector2.Zero, .01f, .5, true);
@@ -1764,9 +1762,7 @@ namespace LevelPipelineContent
         /// </summary>
         private int RandomInt(int min, int max)
         {
-            int res = random.Next(min, max);
-
-            return res;
+            return random.Next(min, max);
         }
 
         //Celebration routine for level completion
@@ -1797,26 +1793,26 @@ namespace LevelPipelineContent
                 {
                     // Reads each lost colour that is still in the list. In world 4 all three are
                     // reported as held.
-                    bool hasMow = false, hasMoo = false, hasMu = false;
+                    bool hasGreen = false, hasOrange = false, hasPurple = false;
                     foreach (Item item in items)
                     {
                         if (item.ItemType == ItemType.LostColor)
                         {
                             LostColor pot = (LostColor)item;
                             if (pot.ColorType == ColorType.Purple)
-                                hasMu = pot.Active;
+                                hasPurple = pot.Active;
                             else if (pot.ColorType == ColorType.Green)
-                                hasMow = pot.Active;
+                                hasGreen = pot.Active;
                             else if (pot.ColorType == ColorType.Orange)
-                                hasMoo = pot.Active;
+                                hasOrange = pot.Active;
                         }
                     }
 
                     if (worldID == "4")
                     {
-                        hasMow = true;
-                        hasMoo = true;
-                        hasMu = true;
+                        hasGreen = true;
+                        hasOrange = true;
+                        hasPurple = true;
                     }
 
                     // The last level of world 4 saves here and then shows the credits. Every other
@@ -1878,7 +1874,7 @@ namespace LevelPipelineContent
                         return;
                     }
 
-                    EndLevelScreen endScreen = new EndLevelScreen(4, hasMow, hasMoo, hasMu, player.TotalPigmentsCollected, pigmentCount);
+                    EndLevelScreen endScreen = new EndLevelScreen(4, hasGreen, hasOrange, hasPurple, player.TotalPigmentsCollected, pigmentCount);
                     endScreen.Accepted += new EventHandler<PlayerIndexEventArgs>(EndLevelAccepted);
                     this.ScreenManager.AddScreen(endScreen, null);
                 }

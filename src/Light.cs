@@ -35,14 +35,14 @@ namespace LevelPipelineContent
         public Light()
         { }
 
-        public Light(string n, Vector2 p, double r, double s, SpriteEffects e, double a)
+        public Light(string assetName, Vector2 position, double rotation, double scale, SpriteEffects spriteEffects, double alpha)
         {
-            this.assetName = n;
-            this.position = p;
-            this.rotation = r;
-            this.scale = s;
-            this.spriteEffects = e;
-            this.alpha = a;
+            this.assetName = assetName;
+            this.position = position;
+            this.rotation = rotation;
+            this.scale = scale;
+            this.spriteEffects = spriteEffects;
+            this.alpha = alpha;
         }
 
         // Properties
@@ -124,13 +124,13 @@ namespace LevelPipelineContent
 
             // Half the width and height is subtracted and then added back, so X and Y come out as
             // the integer part of Position. Draw uses this rectangle as the destination.
-            Rectangle sourceRectangle = new Rectangle(
-                (int)(destinationRect.X + (width / 2)),
-                (int)(destinationRect.Y + (height / 2)),
+            Rectangle drawRectangle = new Rectangle(
+                destinationRect.X + (width / 2),
+                destinationRect.Y + (height / 2),
                 width, height);
 
             // Multiplying by alpha clamps it to 0..1.
-            spriteBatch.Draw(Texture, sourceRectangle, null, Color.White * (float)alpha, (float)rotation, origin, spriteEffects, 1);
+            spriteBatch.Draw(Texture, drawRectangle, null, Color.White * (float)alpha, (float)rotation, origin, spriteEffects, 1);
         }
     }
 }

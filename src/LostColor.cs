@@ -127,10 +127,10 @@ namespace LevelPipelineContent
             if (this.itemBody != null)
             {
                 // back-and-forth "bouncing" motion
-                double time = gameTime.TotalGameTime.TotalSeconds * BounceRate + Position.X * BounceSync;
+                double bouncePhase = gameTime.TotalGameTime.TotalSeconds * BounceRate + Position.X * BounceSync;
                 // Offset is recomputed from the resting Position each frame, so the bounce never
                 // drifts.
-                bounce = (float)Math.Sin(time) * BounceHeight * Rectangle.Height;
+                bounce = (float)Math.Sin(bouncePhase) * BounceHeight * Rectangle.Height;
                 itemBody.Position = Position + new Vector2(0, bounce);
                 // Spin is per frame, not per second, so it turns faster at higher frame rates.
                 itemBody.Rotation += 0.01f;

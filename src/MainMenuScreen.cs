@@ -48,7 +48,7 @@ namespace LevelPipelineContent
             // Create our menu entries.
             MenuEntry resumeGameMenuEntry = new MenuEntry("Resume Game", ScreenManager.MenuClick);
             MenuEntry newGameMenuEntry = new MenuEntry("New Game", ScreenManager.MenuClick);
-            MenuEntry optionsMenuEntry = new MenuEntry("Controls", ScreenManager.MenuClick);
+            MenuEntry controlsMenuEntry = new MenuEntry("Controls", ScreenManager.MenuClick);
             MenuEntry awardsMenuEntry = new MenuEntry("Awards", ScreenManager.MenuClick);
             MenuEntry exitMenuEntry = new MenuEntry("Exit", ScreenManager.MenuClick);
             MenuEntry purchaseMenuEntry = new MenuEntry("Purchase Now!", ScreenManager.MenuClick);
@@ -56,7 +56,7 @@ namespace LevelPipelineContent
             // Hook up menu event handlers.
             resumeGameMenuEntry.Selected += ResumeGameMenuEntrySelected;
             newGameMenuEntry.Selected += NewGameMenuEntrySelected;
-            optionsMenuEntry.Selected += HelpMenuEntrySelected;
+            controlsMenuEntry.Selected += HelpMenuEntrySelected;
             awardsMenuEntry.Selected += AwardsMenuEntrySelected;
             // Choosing Exit runs the same path as the cancel button, so both show the same
             // confirmation or sales pitch.
@@ -65,16 +65,15 @@ namespace LevelPipelineContent
 
 
             // Add entries to the menu.
-            string level11 = "level11.xml";
             // level11.xml is the first file the reset loops write, so its presence is taken to
             // mean a save exists. That enables Resume and makes New Game ask for confirmation.
-            if (ScreenManager.SaveDevice.FileExists(level11))
+            if (ScreenManager.SaveDevice.FileExists("level11.xml"))
             {
                 MenuEntries.Add(resumeGameMenuEntry);
                 firstPlay = false;
             }
             MenuEntries.Add(newGameMenuEntry);
-            MenuEntries.Add(optionsMenuEntry);
+            MenuEntries.Add(controlsMenuEntry);
             MenuEntries.Add(awardsMenuEntry);
 
             // The purchase entry is added only in trial mode. It is added before Exit so that Exit
@@ -164,8 +163,8 @@ namespace LevelPipelineContent
             for (int i = 1; i <= 12; i++)
             {
 
-                int result = WorldCount + LevelCount;                
-                switch (result)
+                int levelNumber = WorldCount + LevelCount;                
+                switch (levelNumber)
                 {
                     case 11:
                         sg.Name = "Greenwood Breach";
@@ -213,7 +212,7 @@ namespace LevelPipelineContent
                 // SaveGame is passed as the write callback and serializes the shared sg object.
                 // Name and the LostColor flags must therefore be set before this call, since each
                 // level reuses the same instance.
-                ScreenManager.SaveDevice.Save("level" + result + ".xml", SaveGame);
+                ScreenManager.SaveDevice.Save("level" + levelNumber + ".xml", SaveGame);
                 LevelCount++;
 
                 if (i%3 == 0)
@@ -312,16 +311,16 @@ namespace LevelPipelineContent
 
         void ConfirmNewGameMessageBoxAccepted(object sender, PlayerIndexEventArgs e)
         {
-            int testWorldCount = 10;
-            int testLevelCount = 1;
+            int worldCount = 10;
+            int levelCount = 1;
 
             // Same twelve-level reset as in NewGameMenuEntrySelected (values 11 to 43). The two
             // loops and their name tables must be kept in step.
             for (int i = 1; i <= 12; i++)
             {
 
-                int result = testWorldCount + testLevelCount;
-                switch (result)
+                int levelNumber = worldCount + levelCount;
+                switch (levelNumber)
                 {
                     case 11:
                         sg.Name = "Greenwood Breach";
@@ -364,14 +363,14 @@ namespace LevelPipelineContent
                 sg.LostColor1 = true;
                 sg.LostColor2 = true;
                 sg.LostColor3 = true;
-                ScreenManager.SaveDevice.Save("level" + result + ".xml", SaveGame);
+                ScreenManager.SaveDevice.Save("level" + levelNumber + ".xml", SaveGame);
 
-                testLevelCount++;
+                levelCount++;
 
                 if (i % 3 == 0)
                 {
-                    testWorldCount = testWorldCount + 10;
-                    testLevelCount = 1;
+                    worldCount = worldCount + 10;
+                    levelCount = 1;
                 }
 
             }

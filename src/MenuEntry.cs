@@ -29,7 +29,7 @@ namespace LevelPipelineContent
         /// <summary>
         /// This always starts true, so an entry that is selected when first shown doesn't click.
         /// </summary>
-        bool wasSelected = false || true;
+        bool wasSelected = true;
         Microsoft.Xna.Framework.Color selectedColor = Microsoft.Xna.Framework.Color.PaleVioletRed;
 
         public MenuEntry(string text, SoundEffect sfx)
@@ -66,8 +66,8 @@ namespace LevelPipelineContent
             {
                 // A new Random each frame is seeded from the clock, so entries created close
                 // together usually pick the same colour. Next(1, 5) returns 1 to 4.
-                Random number = new Random();
-                switch (number.Next(1, 5))
+                Random random = new Random();
+                switch (random.Next(1, 5))
                 {
                     case 1:
                         selectedColor = Microsoft.Xna.Framework.Color.Violet;

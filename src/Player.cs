@@ -86,8 +86,8 @@ namespace LevelPipelineContent
         /// Both pad states start from player index 0. Update later reads the index held in
         /// GameConstants.
         /// </summary>
-        private GamePadState currentPadState = GamePad.GetState(PlayerInput.GetPlayerIndex(0));
-        private GamePadState lastPadState = GamePad.GetState(PlayerInput.GetPlayerIndex(0));
+        private GamePadState currentPadState = GamePad.GetState(PlayerInput.GetPlayerIndex(PlayerInputController.One));
+        private GamePadState lastPadState = GamePad.GetState(PlayerInput.GetPlayerIndex(PlayerInputController.One));
         #endregion
 
         #region Audio

@@ -102,11 +102,11 @@ namespace LevelPipelineContent
                             // After each 4 second pause the bar rotates 0.1 rad per frame until it
                             // reaches the 180 or 350 degree stop.
                             Body.Rotation += 0.1f;
-                            float b = MathHelper.ToDegrees(Body.Rotation);
+                            float degrees = MathHelper.ToDegrees(Body.Rotation);
 
                             if (!halfTurn)
                             {
-                                if (b >= 180)
+                                if (degrees >= 180)
                                 {
                                     // Snapping to exactly 180 degrees cancels the step overshoot,
                                     // so the next half turn starts from a clean angle.
@@ -117,7 +117,7 @@ namespace LevelPipelineContent
                             }
                             else
                             {
-                                if (b >= 350)
+                                if (degrees >= 350)
                                 {
                                     // The bar resets to 0 once it has passed 350 degrees, which
                                     // closes the cycle back to the start pose.

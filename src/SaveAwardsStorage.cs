@@ -13,7 +13,7 @@ namespace LevelPipelineContent
         /// awards. The file closes before the container is disposed, so the data is written before
         /// the container is released.
         /// </summary>
-        public void Save(SaveAwards sg, StorageDevice device)
+        public void Save(SaveAwards awards, StorageDevice device)
         {
             // Open a storage container
             using StorageContainer container = device.OpenContainer("KaleidoscopeStorage");
@@ -25,7 +25,7 @@ namespace LevelPipelineContent
 
             // Convert the object to XML data and put it in the stream
             XmlSerializer serializer = new XmlSerializer(typeof(SaveAwards));
-            serializer.Serialize(file, sg);
+            serializer.Serialize(file, awards);
 
             file.Close();
 
@@ -39,7 +39,7 @@ namespace LevelPipelineContent
         /// </summary>
         public SaveAwards Load(StorageDevice device)
         {
-            SaveAwards sg = new SaveAwards();
+            SaveAwards awards = new SaveAwards();
 
             // Open the storage container
             using StorageContainer container = device.OpenContainer("KaleidoscopeStorage");
@@ -53,20 +53,20 @@ namespace LevelPipelineContent
                 using FileStream fileD = File.Create(filename);
 
                 // Create a set of unearned awards, convert the object to XML and save it to the file
-                sg.Pigments100 = false;
-                sg.Pigments250 = false;
-                sg.LostColorsAll = false;
-                sg.Save100Enemies = false;
-                sg.NoEnemiesSaved = false;
-                sg.NoPowersUsed = false;
-                sg.SurvivedLastLevel = false;
-                sg.BeatGame = false;
-                sg.AllAwards = false;
+                awards.Pigments100 = false;
+                awards.Pigments250 = false;
+                awards.LostColorsAll = false;
+                awards.Save100Enemies = false;
+                awards.NoEnemiesSaved = false;
+                awards.NoPowersUsed = false;
+                awards.SurvivedLastLevel = false;
+                awards.BeatGame = false;
+                awards.AllAwards = false;
 
                 // XmlSerializer needs SaveAwards to be public with a parameterless constructor and
                 // public settable members.
                 XmlSerializer serializer = new XmlSerializer(typeof(SaveAwards));
-                serializer.Serialize(fileD, sg);
+                serializer.Serialize(fileD, awards);
                 fileD.Close();
             }
 
@@ -76,7 +76,7 @@ namespace LevelPipelineContent
             // Convert the XML file to an object
             XmlSerializer serializer2 = new XmlSerializer(typeof(SaveAwards));
             // This replaces the default object created above with whatever the file holds.
-            sg = (SaveAwards)serializer2.Deserialize(file);
+            awards = (SaveAwards)serializer2.Deserialize(file);
 
             file.Close();
 
@@ -84,13 +84,13 @@ namespace LevelPipelineContent
             container.Dispose();
 
             // Return the serialized class
-            return sg;
+            return awards;
         }
 
         // Starts a new game
         public SaveAwards NewGame(StorageDevice device)
         {
-            SaveAwards sg = new SaveAwards();
+            SaveAwards awards = new SaveAwards();
 
             // Open a storage container
             using StorageContainer container = device.OpenContainer("KaleidoscopeStorage");
@@ -103,19 +103,19 @@ namespace LevelPipelineContent
             using FileStream file = File.Open(filename, FileMode.Create);
 
             // Create a set of unearned awards
-            sg.Pigments100 = false;
-            sg.Pigments250 = false;
-            sg.LostColorsAll = false;
-            sg.Save100Enemies = false;
-            sg.NoEnemiesSaved = false;
-            sg.NoPowersUsed = false;
-            sg.SurvivedLastLevel = false;
-            sg.BeatGame = false;
-            sg.AllAwards = false;
+            awards.Pigments100 = false;
+            awards.Pigments250 = false;
+            awards.LostColorsAll = false;
+            awards.Save100Enemies = false;
+            awards.NoEnemiesSaved = false;
+            awards.NoPowersUsed = false;
+            awards.SurvivedLastLevel = false;
+            awards.BeatGame = false;
+            awards.AllAwards = false;
 
             // Convert the object to XML data and put it in the stream
             XmlSerializer serializer = new XmlSerializer(typeof(SaveAwards));
-            serializer.Serialize(file, sg);
+            serializer.Serialize(file, awards);
 
             // End the write operation
             file.Close();
@@ -123,7 +123,7 @@ namespace LevelPipelineContent
             container.Dispose();
 
             // The returned object matches what was just written.
-            return sg;
+            return awards;
         }
     }
 }

@@ -181,7 +181,7 @@ namespace LevelPipelineContent
             using StorageContainer container = device.OpenContainer("KaleidoscopeStorage");
             string path = Path.Combine(container.Path, "level" + levelIDString + "save.xml");
 
-            if (!File.Exists(path) && !File.Exists(path))
+            if (!File.Exists(path))
             {
                 using FileStream myWriter = File.Create(path);
 

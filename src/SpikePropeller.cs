@@ -132,19 +132,18 @@ namespace LevelPipelineContent
                         {
                             Body.Rotation += 0.1f;
 
-                            // Despite its name, rad holds degrees.
-                            float rad = MathHelper.ToDegrees(Body.Rotation);
+                            float degrees = MathHelper.ToDegrees(Body.Rotation);
 
                             // Snapping to exactly 180 removes the overshoot from the 0.1 rad
                             // steps, about 5.7 degrees each.
-                            if (!halfTurn && rad >= 180)
+                            if (!halfTurn && degrees >= 180)
                             {
                                 Body.Rotation = MathHelper.ToRadians(180);
                                 rotationDelay = defaultRotationDelay;
                                 halfTurn = true;
 
                             }
-                            else if (halfTurn && rad >= 350)
+                            else if (halfTurn && degrees >= 350)
                             {
                                 Body.Rotation = MathHelper.ToRadians(0);
                                 rotationDelay = defaultRotationDelay;

@@ -55,16 +55,16 @@ namespace LevelPipelineContent
 		{
 		}
 
-		public Sprite(string n, Vector2 p, Double r, double s, SpriteEffects e, int t, int l, int ld)
+		public Sprite(string assetName, Vector2 position, Double rotation, double scale, SpriteEffects spriteEffects, int threshold, int layer, int layerDepth)
 		{
-            assetName = n;
-			position = p;
-			rotation = r;
-			scale = s;
-			spriteEffects = e;
-			threshold = t;
-			layer = l;
-			layerDepth = ld;
+            this.assetName = assetName;
+			this.position = position;
+			this.rotation = rotation;
+			this.scale = scale;
+			this.spriteEffects = spriteEffects;
+			this.threshold = threshold;
+			this.layer = layer;
+			this.layerDepth = layerDepth;
 		}
 
 		#endregion Initialzation

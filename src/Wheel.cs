@@ -92,11 +92,11 @@ namespace LevelPipelineContent
                         // With rotationDelay at 4, the wheel waits 4 seconds, then steps 0.1 rad
                         // per frame until it reaches a stop angle.
                         Body.Rotation += 0.1f;
-                        float b = MathHelper.ToDegrees(Body.Rotation);
+                        float degrees = MathHelper.ToDegrees(Body.Rotation);
 
                         if (!halfTurn)
                         {
-                            if (b >= 180)
+                            if (degrees >= 180)
                             {
                                 // Snapping to exactly 180 degrees removes the overshoot from the
                                 // 0.1 rad steps.
@@ -109,7 +109,7 @@ namespace LevelPipelineContent
                         {
                             // The second stop is tested at 350 rather than 360; after the snap to
                             // 0 the angle can start from 0 again.
-                            if (b >= 350)
+                            if (degrees >= 350)
                             {
                                 Body.Rotation = MathHelper.ToRadians(0);
                                 rotationDelay = defaultRotationDelay;

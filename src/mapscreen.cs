@@ -46,7 +46,7 @@ namespace LevelPipelineContent
 
         float rotation;
 
-        bool peacinOut = false;
+        bool leavingMap = false;
         bool showHelp;
 
         int previousMusicLayer;
@@ -165,16 +165,16 @@ namespace LevelPipelineContent
             }
 
             //load save files to see how many lost colors have been recovered
-            int num = 10;
+            int worldBase = 10;
 
 		    // Loops exactly savedGames.Capacity times, which is 12 from the initialiser, one per
 		    // level entry. The file name steps through level11..level13, level21..level23,
-		    // level31..level33, level41..level43: j counts 1 to 3 within a world and num rises by
+		    // level31..level33, level41..level43: j counts 1 to 3 within a world and worldBase rises by
 		    // 10 after every third file. Changing the list capacity changes how many files are
 		    // read.
 		    for (int i = 1, j = 1; i <= savedGames.Capacity; i++)
 		    {
-			    int filenumber = num + j;
+			    int filenumber = worldBase + j;
 			    // LoadGame replaces the sg field with a new deserialised object, so each list slot
 			    // gets that load's result. A level without a file keeps the state New Game writes:
 			    // all three colours lost and the level not completed.
@@ -185,11 +185,11 @@ namespace LevelPipelineContent
 			    // constructor.
 			    savedGames.Add(sg);
 			    j++;
-			    // After i = 3, 6, 9 and 12, num goes 10, 20, 30, 40 and j resets, e.g. i = 4 gives
+			    // After i = 3, 6, 9 and 12, worldBase goes 10, 20, 30, 40 and j resets, e.g. i = 4 gives
 			    // filenumber 21.
 			    if ((i % 3) == 0)
 			    {
-				    num += 10;
+				    worldBase += 10;
 				    j = 1;
 			    }
             }
@@ -299,7 +299,7 @@ namespace LevelPipelineContent
 
             rotation = rotation + .01f;
 
-            if(!peacinOut)
+            if(!leavingMap)
             {
                 // Entries 0-2 use layer 1, 3-5 layer 2, 6-8 layer 3 and 9-11 layer 4, one per
                 // world. Layer 0 once a level is picked or the screen is cancelled.
@@ -430,11 +430,11 @@ namespace LevelPipelineContent
         /// <param name="e"></param>
         void Level1Selected(object sender, PlayerIndexEventArgs e)
         {
-            // Setting peacinOut drops the music layer to 0 in Update. The cues are then stopped,
+            // Setting leavingMap drops the music layer to 0 in Update. The cues are then stopped,
             // disposed and replaced with fresh ones from the sound bank so they can be played
             // again when the map reloads. The same steps repeat in every level handler and in
             // OnCancel.
-            peacinOut = true;
+            leavingMap = true;
             ScreenManager.MapLayer1Cue.Stop(AudioStopOptions.Immediate);
             ScreenManager.MapLayer2Cue.Stop(AudioStopOptions.Immediate);
             ScreenManager.MapLayer3Cue.Stop(AudioStopOptions.Immediate);
@@ -458,7 +458,7 @@ namespace LevelPipelineContent
 
         void Level2Selected(object sender, PlayerIndexEventArgs e)
         {
-            peacinOut = true;
+            leavingMap = true;
 
             ScreenManager.MapLayer1Cue.Stop(AudioStopOptions.Immediate);
             ScreenManager.MapLayer2Cue.Stop(AudioStopOptions.Immediate);
@@ -483,7 +483,7 @@ namespace LevelPipelineContent
 
         void Level3Selected(object sender, PlayerIndexEventArgs e)
         {
-            peacinOut = true;
+            leavingMap = true;
 
             ScreenManager.MapLayer1Cue.Stop(AudioStopOptions.Immediate);
             ScreenManager.MapLayer2Cue.Stop(AudioStopOptions.Immediate);
@@ -508,7 +508,7 @@ namespace LevelPipelineContent
 
         void Leve21Selected(object sender, PlayerIndexEventArgs e)
         {
-            peacinOut = true;
+            leavingMap = true;
 
             ScreenManager.MapLayer1Cue.Stop(AudioStopOptions.Immediate);
             ScreenManager.MapLayer2Cue.Stop(AudioStopOptions.Immediate);
@@ -533,7 +533,7 @@ namespace LevelPipelineContent
 
         void Leve22Selected(object sender, PlayerIndexEventArgs e)
         {
-            peacinOut = true;
+            leavingMap = true;
 
             ScreenManager.MapLayer1Cue.Stop(AudioStopOptions.Immediate);
             ScreenManager.MapLayer2Cue.Stop(AudioStopOptions.Immediate);
@@ -558,7 +558,7 @@ namespace LevelPipelineContent
 
         void Leve23Selected(object sender, PlayerIndexEventArgs e)
         {
-            peacinOut = true;
+            leavingMap = true;
             ScreenManager.MapLayer1Cue.Stop(AudioStopOptions.Immediate);
             ScreenManager.MapLayer2Cue.Stop(AudioStopOptions.Immediate);
             ScreenManager.MapLayer3Cue.Stop(AudioStopOptions.Immediate);
@@ -582,7 +582,7 @@ namespace LevelPipelineContent
 
         void Leve31Selected(object sender, PlayerIndexEventArgs e)
         {
-            peacinOut = true;
+            leavingMap = true;
 
             ScreenManager.MapLayer1Cue.Stop(AudioStopOptions.Immediate);
             ScreenManager.MapLayer2Cue.Stop(AudioStopOptions.Immediate);
@@ -607,7 +607,7 @@ namespace LevelPipelineContent
 
         void Leve32Selected(object sender, PlayerIndexEventArgs e)
         {
-            peacinOut = true;
+            leavingMap = true;
 
             ScreenManager.MapLayer1Cue.Stop(AudioStopOptions.Immediate);
             ScreenManager.MapLayer2Cue.Stop(AudioStopOptions.Immediate);
@@ -632,7 +632,7 @@ namespace LevelPipelineContent
 
         void Leve33Selected(object sender, PlayerIndexEventArgs e)
         {
-            peacinOut = true;
+            leavingMap = true;
 
             ScreenManager.MapLayer1Cue.Stop(AudioStopOptions.Immediate);
             ScreenManager.MapLayer2Cue.Stop(AudioStopOptions.Immediate);
@@ -657,7 +657,7 @@ namespace LevelPipelineContent
 
         void Leve41Selected(object sender, PlayerIndexEventArgs e)
         {
-            peacinOut = true;
+            leavingMap = true;
 
             ScreenManager.MapLayer1Cue.Stop(AudioStopOptions.Immediate);
             ScreenManager.MapLayer2Cue.Stop(AudioStopOptions.Immediate);
@@ -682,7 +682,7 @@ namespace LevelPipelineContent
 
         void Leve42Selected(object sender, PlayerIndexEventArgs e)
         {
-            peacinOut = true;
+            leavingMap = true;
 
             ScreenManager.MapLayer1Cue.Stop(AudioStopOptions.Immediate);
             ScreenManager.MapLayer2Cue.Stop(AudioStopOptions.Immediate);
@@ -707,7 +707,7 @@ namespace LevelPipelineContent
 
         void Leve43Selected(object sender, PlayerIndexEventArgs e)
         {
-            peacinOut = true;
+            leavingMap = true;
 
             ScreenManager.MapLayer1Cue.Stop(AudioStopOptions.Immediate);
             ScreenManager.MapLayer2Cue.Stop(AudioStopOptions.Immediate);
@@ -750,7 +750,7 @@ namespace LevelPipelineContent
             // The main theme starts before the map cues are torn down, so menu music is already
             // playing during the transition.
             ScreenManager.MainThemeCue.Play();
-            peacinOut = true;
+            leavingMap = true;
             ScreenManager.MapLayer1Cue.Stop(AudioStopOptions.Immediate);
             ScreenManager.MapLayer2Cue.Stop(AudioStopOptions.Immediate);
             ScreenManager.MapLayer3Cue.Stop(AudioStopOptions.Immediate);
@@ -824,10 +824,10 @@ namespace LevelPipelineContent
             // lists.
             string selectedLevelName = savedGames[selectedEntry].Name;
 
-            Vector2 strLength = ScreenManager.MediumFont.MeasureString(selectedLevelName);
+            Vector2 nameSize = ScreenManager.MediumFont.MeasureString(selectedLevelName);
 
             spriteBatch.DrawString(ScreenManager.MediumFont, selectedLevelName, new Vector2
-                (centerPosition.X - 65 - strLength.X / 2, centerPosition.Y + 20), 
+                (centerPosition.X - 65 - nameSize.X / 2, centerPosition.Y + 20), 
                     new Color(106, 90,64, 255)); 
 
             // Entries 0-8 show three colour icons. A set flag is drawn faded, unrotated and at a
@@ -845,7 +845,7 @@ namespace LevelPipelineContent
                 else
                 {
                     spriteBatch.Draw(magentaLostColor, new Vector2((int)centerPosition.X - 120, 
-                    (int)centerPosition.Y + 100), null, new Color(1f, 1f, 1f, 1f), rotation, 
+                    (int)centerPosition.Y + 100), null, Color.White, rotation, 
                     new Vector2(32f, 32f), scale, SpriteEffects.None, 0); 
                 }
                 if (savedGames[selectedEntry].LostColor2)
@@ -857,7 +857,7 @@ namespace LevelPipelineContent
                 else
                 {
                     spriteBatch.Draw(aquaLostColor, new Vector2((int)centerPosition.X - 60, 
-                    (int)centerPosition.Y + 100), null, new Color(1f, 1f, 1f, 1f), rotation, 
+                    (int)centerPosition.Y + 100), null, Color.White, rotation, 
                     new Vector2(32f, 32f), scale, SpriteEffects.None, 0); 
                 }
                 if (savedGames[selectedEntry].LostColor3)
@@ -869,26 +869,26 @@ namespace LevelPipelineContent
                 else
                 {
                     spriteBatch.Draw(orangeLostColor, new Vector2((int)centerPosition.X, 
-                    (int)centerPosition.Y + 100), null, new Color(1f, 1f, 1f, 1f), rotation, 
+                    (int)centerPosition.Y + 100), null, Color.White, rotation, 
                     new Vector2(32f, 32f), scale, SpriteEffects.None, 0); 
                 }
             }
             else if (savedGames[selectedEntry].LevelCompleted)
             {
                 spriteBatch.Draw(blackHoleIcon, new Vector2((int)centerPosition.X - 160, 
-                    (int)centerPosition.Y + 100), null, new Color(1f, 1f, 1f, 1f), rotation, 
+                    (int)centerPosition.Y + 100), null, Color.White, rotation, 
                     new Vector2(blackHoleIcon.Width / 2, blackHoleIcon.Height / 2), scale * 0.3f, 
                     SpriteEffects.None, 0);
                 spriteBatch.Draw(blackHoleIcon, new Vector2((int)centerPosition.X - 100,
-                    (int)centerPosition.Y + 100), null, new Color(1f, 1f, 1f, 1f), rotation, 
+                    (int)centerPosition.Y + 100), null, Color.White, rotation, 
                     new Vector2(blackHoleIcon.Width / 2, blackHoleIcon.Height / 2), scale * 0.3f, 
                     SpriteEffects.None, 0);
                 spriteBatch.Draw(blackHoleIcon, new Vector2((int)centerPosition.X - 40,
-                    (int)centerPosition.Y + 100), null, new Color(1f, 1f, 1f, 1f), rotation, 
+                    (int)centerPosition.Y + 100), null, Color.White, rotation, 
                     new Vector2(blackHoleIcon.Width / 2, blackHoleIcon.Height / 2), scale * 0.3f, 
                     SpriteEffects.None, 0);
                 spriteBatch.Draw(blackHoleIcon, new Vector2((int)centerPosition.X + 20, 
-                    (int)centerPosition.Y + 100), null, new Color(1f, 1f, 1f, 1f), rotation, 
+                    (int)centerPosition.Y + 100), null, Color.White, rotation, 
                     new Vector2(blackHoleIcon.Width / 2, blackHoleIcon.Height / 2), scale * 0.3f, 
                     SpriteEffects.None, 0);
             }
@@ -920,8 +920,8 @@ namespace LevelPipelineContent
                         spriteBatch.Draw(lostColorIcon, new Rectangle((int)l.Position.X - 15,
                             (int)l.Position.Y - 50, 50, 50), Color.White);
                         string s = (l.Unlock - totalLostColors).ToString();
-                        Vector2 tempVec = ScreenManager.SmallFont.MeasureString(s);
-                        Vector2 textPosition = new Vector2((int)(l.Position.X - 15 + ((50 - tempVec.X) / 2)), (int)l.Position.Y -35);
+                        Vector2 textSize = ScreenManager.SmallFont.MeasureString(s);
+                        Vector2 textPosition = new Vector2((int)(l.Position.X - 15 + ((50 - textSize.X) / 2)), (int)l.Position.Y -35);
                         spriteBatch.DrawString(ScreenManager.SmallFont, s, textPosition, Color.Black);
                         spriteBatch.DrawString(ScreenManager.SmallFont, s, new Vector2(textPosition.X, (textPosition.Y - 2)), 
                             Color.White);
